@@ -1,0 +1,80 @@
+using ChainedPuzzles;
+using ExtraSettings.GameScripts;
+using HarmonyLib;
+using LevelGeneration;
+using MTFO.API.Serialization.Converters;
+using System.Text.Json.Serialization;
+
+namespace ExtraSettings.Patches
+{
+    /// <summary>
+    /// Runs after a door's lock receives its chained puzzle. The static fields are set elsewhere
+    /// and are read each time any door is set up.
+    /// </summary>
+    [HarmonyPatch(typeof(LG_SecurityDoor_Locks), nameof(LG_SecurityDoor_Locks.SetupForChainedPuzzle), typeof(ChainedPuzzleInstance))]
+    public static class LG_SecurityDoor_Locks_SetupForChainedPuzzle_Postfix
+    {
+        public static int HackDoorStaticIndex = 0;
+        public static int OpenDoorStaticIndex = 0;
+        public static bool HackDoorOpenActive = false;
+
+        public static bool OpenDoorOnScanComplete = false;
+
+        public static bool ChangeExtractionScan = false;
+
+        public static ChainedPuzzleInstance NewExtractionScan;
+        public static LG_SecurityDoor_Locks NewExtractionMarker;
+
+        [HarmonyPostfix]
+        public static void Postfix(LG_SecurityDoor_Locks __instance, ChainedPuzzleInstance puzzle)
+        {
+            // Doors set up without a puzzle are left untouched.
+            if (puzzle == null)
+                return;
+
+            // Doors matching neither stored sync id get the token manager hooked on, but only when
+            // a SecurityTokenManager exists in the scene. Both ids default to 0, so a door whose
+            // id is 0 is skipped here.
+            if (HackDoorStaticIndex != __instance.m_door.m_sync.GetIntID() && OpenDoorStaticIndex != __instance.m_door.m_sync.GetIntID())
+            {
+                var Manager = UnityEngine.GameObject.FindAnyObjectByType<SecurityTokenManager>();
+                if (Manager != null)
+                {
+                    __instance.m_chainedPuzzleOnGui.SetPuzzle(puzzle);
+                    puzzle.OnPuzzleSolved += (System.Action)Manager.OnChainedPuzzleComplete;
+                }
+            }
+            // With the extraction swap on, this door shows NewExtractionScan instead of its own
+            // puzzle, and solving it completes the main layer's win condition. The return skips
+            // the door opening branch below. It also runs for every door set up while the flag is
+            // true, adding one handler per door.
+            if (ChangeExtractionScan == true)
+            {
+                __instance.m_chainedPuzzleOnGui.SetPuzzle(NewExtractionScan);
+                NewExtractionScan.OnPuzzleSolved += (System.Action)(() =>
+                {
+                    WardenObjectiveManager.OnWinConditionSolved(LG_LayerType.MainLayer);
+                    ExtraSettings.PluginInfo.PluginSetup.logSource.LogDebug("Expedition Scan Successfully Completed!");
+                });
+                return;
+            }
+
+            // Opening on scan only applies when the extraction swap is off, since the branch above
+            // returns first.
+            if (ChangeExtractionScan == false && OpenDoorOnScanComplete == true)
+            {
+                __instance.m_chainedPuzzleOnGui.SetPuzzle(puzzle);
+                puzzle.OnPuzzleSolved += (System.Action)(() =>
+                {
+                    __instance.m_door.m_sync.AttemptDoorInteraction(LevelGeneration.eDoorInteractionType.Open);
+                    ExtraSettings.PluginInfo.PluginSetup.logSource.LogDebug("Opening Door After Scan");
+                });
+                // Registers a callback that returns whether the door currently allows interaction.
+                __instance.m_door.add_OnIsBuildDoneChange((System.Func<bool>)(() =>
+                {
+                    return __instance.m_door.InteractionAllowed;
+                }));
+            }
+        }
+    }
+}
