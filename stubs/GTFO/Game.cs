@@ -1,6 +1,13 @@
 // Stand-in for the host: the game's part of the stand-in game. It starts the game after the
 // plugins are loaded, builds the main menu and runs the typed commands, one a line.
+using AssetShards;
 using CellMenu;
+using GameData;
+using GTFO.API;
+using HarmonyLib;
+using Il2CppInterop.Runtime.Injection;
+using MTFO.Managers;
+using SNetwork;
 using UnityEngine;
 
 namespace GTFO;
@@ -11,14 +18,45 @@ public class Game
 
     public CM_PageRundown_New RundownPage { get; private set; }
 
-    /// <summary>Loads the plugins of the folder as BepInEx does, then starts the game.</summary>
-    public static Game Start(string pluginFolder, string processName)
+    /// <summary>
+    /// Loads the plugins of the folder as BepInEx does, with the custom folder given (or the
+    /// default one), then starts the game: startup, the asset events, the main menu.
+    /// </summary>
+    public static Game Start(string pluginFolder, string processName, string customPath = null)
     {
+        if (customPath != null)
+            ConfigManager.CustomPath = customPath;
         Chainloader.Load(pluginFolder, processName);
         var game = new Game();
+        GameStateManager.Current = new GameObject("GameStateManager").AddComponent<GameStateManager>();
+        GameStateManager.ChangeState(eGameStateName.Startup);
         new GameObject("GlobalSetup").AddComponent<StartMainGame>();
+        Raise("AssetShardManager.OnStartupAssetsLoaded", AssetShardManager.OnStartupAssetsLoaded);
+        Raise("AssetAPI.OnAssetBundlesLoaded", AssetAPI.OnAssetBundlesLoaded);
+        Raise("AssetShardManager.OnEnemyAssetsLoaded", AssetShardManager.OnEnemyAssetsLoaded);
         game.BuildMainMenu();
+        GameStateManager.ChangeState(eGameStateName.NoLobby);
         return game;
+    }
+
+    /// <summary>Runs each handler of a game event; as in Unity, one that throws is logged and the others go on.</summary>
+    static void Raise(string name, Action handlers)
+    {
+        foreach (var handler in handlers?.GetInvocationList() ?? [])
+            Safely(name, (Action)handler);
+    }
+
+    /// <summary>Runs a piece of the game's loop; an exception is logged, as Unity does, and the game goes on.</summary>
+    public static void Safely(string what, Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine($"[Error:Unity] {what}: {(e as System.Reflection.TargetInvocationException)?.InnerException ?? e}");
+        }
     }
 
     void BuildMainMenu()
@@ -48,7 +86,28 @@ public class Game
                 Frames(words.Length > 1 ? int.Parse(words[1]) : 1);
                 break;
             case "show":
-                Show();
+                Show(words.Length > 1 ? words[1] : null);
+                break;
+            case "reinit":
+                GameDataInit.ReInitialize();
+                break;
+            case "lobby":
+                GameStateManager.ChangeState(eGameStateName.Lobby);
+                Frames(1);
+                break;
+            case "enter":
+                GameStateManager.ChangeState(eGameStateName.InLevel);
+                break;
+            case "join":
+                SNet.SessionHub.PlayerJoined(new SNet_Player { NickName = words[1], Lookup = (ulong)SNet.LobbyPlayers.Count + 1 });
+                break;
+            case "leave":
+                SNet.SessionHub.PlayerLeft(SNet.LobbyPlayers.First(p => p.NickName == words[1]));
+                break;
+            case "packet":
+                var sender = SNet.LobbyPlayers.FirstOrDefault(p => !p.IsLocal) ?? SNet.LocalPlayer;
+                if (!NetworkAPI.ReceiveEvent(words[1], string.Join(' ', words.Skip(2)), sender.Lookup))
+                    Console.WriteLine($"no handler for {words[1]}");
                 break;
             case "quit":
                 return false;
@@ -65,13 +124,26 @@ public class Game
         for (var i = 0; i < count; i++)
         {
             foreach (var behaviour in MonoBehaviour.Live.ToArray())
-                behaviour.Tick();
+                Safely($"{behaviour.GetType().Name}.Update", behaviour.Tick);
         }
         Console.WriteLine($"ran {count} frame(s)");
     }
 
-    void Show()
+    void Show(string what)
     {
+        if (what is null or "startup")
+        {
+            Console.WriteLine($"patched methods: {string.Join(", ", Harmony.GetAllPatchedMethods().Select(m => $"{m.DeclaringType.Name}.{m.Name}"))}");
+            Console.WriteLine($"injected types ({ClassInjector.RegisteredTypes.Count}): {string.Join(", ", ClassInjector.RegisteredTypes.Select(t => t.Name))}");
+            Console.WriteLine($"network events ({NetworkAPI.RegisteredEvents.Count}): {string.Join(", ", NetworkAPI.RegisteredEvents)}");
+        }
+        if (what is null or "lobby")
+        {
+            Console.WriteLine($"game state: {GameStateManager.CurrentStateName}");
+            Console.WriteLine($"lobby: {string.Join(", ", SNet.LobbyPlayers)}");
+        }
+        if (what is not (null or "menu"))
+            return;
         Console.WriteLine($"rundown page: vanity item drops button {Active(RundownPage.m_buttonVanityItemDrops.gameObject)}");
         Console.WriteLine($"rundown page: {VanityItemDropsNextPath} {Active(RundownPage.transform.FindChild(VanityItemDropsNextPath).gameObject)}");
     }

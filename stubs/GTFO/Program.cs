@@ -1,9 +1,16 @@
 // Stand-in for the host: the game program. It loads the plugins beside it, starts the game and
-// reads typed commands from standard input, one a line.
+// reads typed commands from standard input, one a line. Option: --custom DIR (the custom folder).
 using System.Diagnostics;
 using GTFO;
 
-var game = Game.Start(AppContext.BaseDirectory, Process.GetCurrentProcess().ProcessName);
+string customPath = null;
+for (var i = 0; i + 1 < args.Length; i += 2)
+{
+    if (args[i] == "--custom")
+        customPath = Path.GetFullPath(args[i + 1]);
+}
+
+var game = Game.Start(AppContext.BaseDirectory, Process.GetCurrentProcess().ProcessName, customPath);
 string line;
 while ((line = Console.ReadLine()) != null)
 {

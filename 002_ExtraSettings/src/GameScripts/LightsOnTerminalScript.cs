@@ -48,6 +48,128 @@ public class LightsOnTerminalScript : MonoBehaviour
     public bool isVerificationFromOtherTerminalPhase;
 
     /// <summary>
+    /// Called once at build on the repair terminal of the dark zone. It adds the repair command and
+    /// its scan, and, when verification is asked for, the verify command, its scan and the code
+    /// log. The zone's lights go off until the repair ends. verificationTerminal is null when the
+    /// entry needs no verification.
+    /// </summary>
+    public void Setup(LG_ComputerTerminal mainTerminal, LightsOnObjectiveSecondaryConfig data, LG_SecurityDoor zoneDoor, LG_ComputerTerminal verificationTerminal)
+    {
+        ConnectedMainTerminal = mainTerminal;
+        ConnectedData = data;
+        ConnectedDoor = zoneDoor;
+        VerificationTerminal = verificationTerminal;
+        MainCommandSlot = GetCommandSlot(data.UniqueCommandSlotNumber);
+        VerificationCommandSlot = GetCommandSlot(data.UniqueCommandSlotForVerification);
+        isFirstTime = true;
+        isFirstTimeForVerification = data.VerifyCommandFromOtherTerminal;
+        NeedVerificationCode = false;
+        isVerificationFromOtherTerminalPhase = false;
+        RunZoneChangeEvents = false;
+        HasBeenReset = false;
+
+        // The terminal can be moved to another area of its zone. The positions are world values,
+        // and the repair scan then belongs to the new area.
+        var terminalArea = mainTerminal.SpawnNode.m_area;
+        if (data.ChangeTerminalTransformation)
+        {
+            terminalArea = mainTerminal.SpawnNode.m_zone.m_areas[data.NewAreaIndex];
+            mainTerminal.transform.SetParent(terminalArea.gameObject.transform);
+            mainTerminal.transform.position = data.newTerminalPosition;
+            mainTerminal.transform.eulerAngles = data.newTerminalRotation;
+        }
+
+        // OnlyOnce: after a reset Update reads a hidden main command as a repair already started.
+        mainTerminal.m_command.AddCommand(MainCommandSlot, "REPAIR_ZONE", new Localization.LocalizedText { UntranslatedText = $"START THE REPAIR PROCEDURE FOR ZONE_{mainTerminal.SpawnNode.m_zone.NavInfo.Number}" }, TERM_CommandRule.OnlyOnce);
+        MainChainedPuzzle = ChainedPuzzleManager.CreatePuzzleInstance(data.ChainedPuzzleID, terminalArea, mainTerminal.m_wardenObjectiveSecurityScanAlign.position, mainTerminal.transform);
+        MainChainedPuzzle.OnPuzzleSolved += (Action)OnMainChainedPuzzleSolved;
+
+        if (verificationTerminal != null)
+        {
+            if (data.VerifyCommandFromOtherTerminal)
+            {
+                // The other terminal carries the verify command and its scan.
+                verificationTerminal.m_command.AddCommand(VerificationCommandSlot, "VERIFY_REPAIR", new Localization.LocalizedText { UntranslatedText = $"VERIFY THE REPAIR OF ZONE_{mainTerminal.SpawnNode.m_zone.NavInfo.Number}" }, TERM_CommandRule.OnlyOnce);
+                VerificationChainedPuzzle = ChainedPuzzleManager.CreatePuzzleInstance(data.VerificationChainedPuzzleID, verificationTerminal.SpawnNode.m_area, verificationTerminal.m_wardenObjectiveSecurityScanAlign.position, verificationTerminal.transform);
+            }
+            else
+            {
+                // The code is read from the other terminal's logs and typed on the repair terminal,
+                // where the verification scan then starts. The command may be used again after a
+                // wrong code.
+                OverrideCode = SerialGenerator.GetCodeWord();
+                verificationTerminal.AddLocalLog(new GameData.TerminalLogFileData()
+                {
+                    FileName = $"ZONE_{mainTerminal.SpawnNode.m_zone.NavInfo.Number}_REPAIR_CODE.LOG",
+                    FileContent = new()
+                    {
+                        UntranslatedText = $"THE REPAIR VERIFICATION CODE FOR ZONE_{mainTerminal.SpawnNode.m_zone.NavInfo.Number} IS {OverrideCode}",
+                    }
+                }, true);
+                mainTerminal.m_command.AddCommand(VerificationCommandSlot, "VERIFY_REPAIR", new Localization.LocalizedText { UntranslatedText = "ENTER THE REPAIR VERIFICATION CODE" });
+                VerificationChainedPuzzle = ChainedPuzzleManager.CreatePuzzleInstance(data.VerificationChainedPuzzleID, terminalArea, mainTerminal.m_wardenObjectiveSecurityScanAlign.position, mainTerminal.transform);
+            }
+            VerificationChainedPuzzle.OnPuzzleSolved += (Action)OnVerificationChainedPuzzleSolved;
+        }
+
+        SwitchModeOnLights(0f);
+        mainTerminal.AddLine("<color=yellow>ZONE REPAIR TERMINAL</color>", true);
+
+        SyncingManager.LightsOffObjectiveCollection.Add(new ExtraSettings.Managers.LightsOffObjectiveCollection
+        {
+            LightsOffTerminal = mainTerminal
+        });
+        PluginSetup.logSource.LogDebug($"Setting up zone repair on TERMINAL_{mainTerminal.m_serialNumber}. Count: {SyncingManager.LightsOffObjectiveCollection.Count}");
+    }
+
+    /// <summary>
+    /// The repair scan leads to the other-terminal verification, the code retrieval, or straight
+    /// to the end sequence.
+    /// </summary>
+    private void OnMainChainedPuzzleSolved()
+    {
+        if (ConnectedData.VerifyCommandFromOtherTerminal)
+        {
+            StartCommandVerifyFromOtherTerminal();
+        }
+        else if (ConnectedData.NeedVerificationCode)
+        {
+            StartCodeRetreival();
+        }
+        else
+        {
+            EndSequence();
+        }
+    }
+
+    private void OnVerificationChainedPuzzleSolved()
+    {
+        EndCodeRetrieval();
+        EndSequence();
+    }
+
+    /// <summary>
+    /// Slot numbers 1 to 5 name UniqueCommand1 to UniqueCommand5; any other number uses
+    /// UniqueCommand1.
+    /// </summary>
+    private static TERM_Command GetCommandSlot(int slotNumber)
+    {
+        switch (slotNumber)
+        {
+            case 2:
+                return TERM_Command.UniqueCommand2;
+            case 3:
+                return TERM_Command.UniqueCommand3;
+            case 4:
+                return TERM_Command.UniqueCommand4;
+            case 5:
+                return TERM_Command.UniqueCommand5;
+            default:
+                return TERM_Command.UniqueCommand1;
+        }
+    }
+
+    /// <summary>
     /// A positive intensity turns the zone lights on and zero turns them off; the new path only
     /// passes on/off, while the old path applies the exact value.
     /// </summary>

@@ -19,6 +19,24 @@ public class OxygenRefillStationScript : MonoBehaviour
 
     public CellSoundPlayer m_Sound;
 
+    /// <summary>
+    /// Wires the station's timed interaction, found on this object, to the oxygen manager. The
+    /// use count starts at AmountofUses.
+    /// </summary>
+    public void Setup(OxygenStationPlacement data, PlayerOxygenManager manager)
+    {
+        m_connectedData = data;
+        m_Manager = manager;
+        m_Uses = data.AmountofUses;
+        m_Interact = gameObject.GetComponent<Interact_Timed>();
+        m_Sound = new CellSoundPlayer(gameObject.transform.position);
+        m_Interact.InteractionMessage = UpdateInteractionString();
+        m_Interact.OnInteractionTriggered += (System.Action<PlayerAgent>)((PlayerAgent PlayerAgent) =>
+        {
+            OnInteractionTriggered();
+        });
+    }
+
     public void OnInteractionTriggered()
     {
         switch (m_connectedData.SetupType)

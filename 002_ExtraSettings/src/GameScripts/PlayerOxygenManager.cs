@@ -38,6 +38,23 @@ public class PlayerOxygenManager : MonoBehaviour
     public Color m_airBarLow = new Color(0.6118f, 1f, 0.8863f, 0.5f);
     public Color m_airBarHigh = new Color(0.1294f, 0.4392f, 0.349f, 0.25f);
 
+    /// <summary>
+    /// Always binds to the local player agent and starts at full oxygen; the HUD is built by the
+    /// first Update in level. Both revive callbacks restart the oxygen through OnRevive.
+    /// </summary>
+    public void Setup(OxygenConfigMain data)
+    {
+        m_mainData = data;
+        m_playerAgent = PlayerManager.GetLocalPlayerAgent();
+        m_currentOxygenLevels = 1.0f;
+        m_ShowGUI = true;
+        m_OxygenActive = true;
+        m_StartDeathSequence = false;
+        m_dialogueUpdateTimer = Clock.Time;
+        m_playerAgent.Damage.OnRevive += (System.Action<PlayerAgent>)HandleRevive;
+        m_playerAgent.Damage.OnReviveOther += (System.Action<PlayerAgent>)HandleReviveOther;
+    }
+
     public void UpdateGUI()
     {
         SetAirBar(m_AirBar1, m_currentOxygenLevels);

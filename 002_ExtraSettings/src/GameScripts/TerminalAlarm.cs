@@ -77,6 +77,161 @@ namespace ExtraSettings.GameScripts
         public TerminalAlarmSecondaryConfig CurrentData;
 
         /// <summary>
+        /// Called once at build on the main terminal. It adds the door control command and its
+        /// scan, and when a code is needed the verify command, its scan and the log holding the
+        /// code on codeTerminal. codeTerminal is null when no code is needed.
+        /// </summary>
+        public void Setup(LG_ComputerTerminal mainTerminal, LG_SecurityDoor door, TerminalAlarmSecondaryConfig data, LG_ComputerTerminal codeTerminal)
+        {
+            ConnectedTerminal = mainTerminal;
+            ConnectedDoor = door;
+            CurrentData = data;
+            ConnectedCodeTerminal = codeTerminal;
+            SpecialCommandSlot = GetCommandSlot(data.MainCommandSlot);
+            CodeVerificationSlot = GetCommandSlot(data.VerificationCommandSlot);
+            SurvivalSettings = data.SurvivalWaveSettings;
+            SurvivalPopulation = data.SurvivalWavePopulation;
+            WaveDelay = data.SpawnDelay;
+            SurvivalSpawnType = data.WaveSpawnType;
+            VerificationCodeNeeded = data.needVerificationCode;
+            SpawnWavesWhileGettingCode = data.SpawnSurvivalWaveDuringCodePhase;
+            // The zone the door leads to is node A of its portal, or node B when SwapNode is set.
+            NodeAZone = data.SwapNode ? door.Gate.CoursePortal.m_nodeB.m_zone : door.Gate.CoursePortal.m_nodeA.m_zone;
+            isFirstTime = true;
+            CanSpawnWave = true;
+            CanStopWave = true;
+            CanExecuteEvents = true;
+            RetrievingCodePhase = false;
+            hasBeenReset = false;
+
+            // OnlyOnce: after a reload OnCheckPointReload reads a removed command as a sequence
+            // already used.
+            mainTerminal.m_command.AddCommand(SpecialCommandSlot, "DOOR_OVERRIDE", new Localization.LocalizedText { UntranslatedText = string.Format("DOWNLOAD THE OVERRIDE FOR SECDOOR_{0}", door.m_serialNumber) }, TERM_CommandRule.OnlyOnce);
+
+            // A puzzle ID of 0 means no scan for that step.
+            UsingChainedPuzzleForMain = data.ChainedPuzzleForMainTerminal != 0;
+            if (UsingChainedPuzzleForMain)
+            {
+                ChainedPuzzleInfo = GameDataBlockBase<ChainedPuzzleDataBlock>.GetBlock(data.ChainedPuzzleForMainTerminal);
+                MainChainedPuzzle = ChainedPuzzleManager.CreatePuzzleInstance(data.ChainedPuzzleForMainTerminal, mainTerminal.SpawnNode.m_area, mainTerminal.m_wardenObjectiveSecurityScanAlign.position, mainTerminal.transform);
+                MainChainedPuzzle.OnPuzzleSolved += (Action)OnMainChainedPuzzleSolved;
+            }
+
+            if (VerificationCodeNeeded)
+            {
+                // A custom code is picked from the seeded session random, so every client picks the
+                // same one for the same seed.
+                if (data.CustomVerificationCode)
+                {
+                    OverrideCode = data.CustomVerificationCodes[Builder.SessionSeedRandom.Range(0, data.CustomVerificationCodes.Length, "NO_TAG")];
+                }
+                else
+                {
+                    OverrideCode = SerialGenerator.GetCodeWord();
+                }
+                CodeSync = new PublicStructClass.CodeSyncTerminalAlarm { VerificationCode = OverrideCode };
+                codeTerminal.AddLocalLog(new TerminalLogFileData()
+                {
+                    FileName = string.Format("SECDOOR_{0}_VERIFICATION.LOG", door.m_serialNumber),
+                    FileContent = new()
+                    {
+                        UntranslatedText = string.Format("THE VERIFICATION CODE FOR SECDOOR_{0} IS {1}", door.m_serialNumber, OverrideCode),
+                    }
+                }, true);
+                // The code is typed on the main terminal; a wrong code may be retried.
+                mainTerminal.m_command.AddCommand(CodeVerificationSlot, "DOOR_VERIFY", new Localization.LocalizedText { UntranslatedText = "ENTER THE VERIFICATION CODE FOR THE DOOR OVERRIDE" });
+
+                UsingChainedPuzzleForVerify = data.ChainedPuzzleForVerification != 0;
+                if (UsingChainedPuzzleForVerify)
+                {
+                    VerifyScanInfo = GameDataBlockBase<ChainedPuzzleDataBlock>.GetBlock(data.ChainedPuzzleForVerification);
+                    VerifyChainedPuzzle = ChainedPuzzleManager.CreatePuzzleInstance(data.ChainedPuzzleForVerification, mainTerminal.SpawnNode.m_area, mainTerminal.m_wardenObjectiveSecurityScanAlign.position, mainTerminal.transform);
+                    VerifyChainedPuzzle.OnPuzzleSolved += (Action)OnVerifyChainedPuzzleSolved;
+                }
+            }
+
+            mainTerminal.AddLine(string.Format("<color=orange>DOOR CONTROL TERMINAL FOR SECDOOR_{0}</color>", door.m_serialNumber), true);
+
+            SyncingManager.TerminalAlarmCollection.Add(new TerminalAlarmDoorListCollection
+            {
+                TerminalAlarmMainTerminal = mainTerminal
+            });
+            PluginSetup.logSource.LogDebug($"Setting up terminal alarm for SECDOOR_{door.m_serialNumber} on TERMINAL_{mainTerminal.m_serialNumber}. Count: {SyncingManager.TerminalAlarmCollection.Count}");
+        }
+
+        /// <summary>
+        /// The main scan leads to the code phase when a code is needed, otherwise to the door
+        /// action.
+        /// </summary>
+        private void OnMainChainedPuzzleSolved()
+        {
+            if (VerificationCodeNeeded)
+            {
+                GuiManager.PlayerLayer.m_objectiveTimer.SetTimerActive(true, true);
+                GuiManager.PlayerLayer.m_objectiveTimer.UpdateTimerTitle(string.Format("VERIFICATION CODE NEEDED FROM THE LOGS OF <color=orange>TERMINAL_{0}</color>", ConnectedCodeTerminal.m_serialNumber));
+                GuiManager.PlayerLayer.m_objectiveTimer.SetTimerTextEnabled(false);
+                RetrievingCodePhase = true;
+            }
+            else
+            {
+                FinishDoorSequence();
+            }
+        }
+
+        private void OnVerifyChainedPuzzleSolved()
+        {
+            FinishDoorSequence();
+        }
+
+        /// <summary>
+        /// The same door branching as SyncOutput and DoorInfoVerify: Close for an unsolved scan
+        /// with an alarm, Lock_Intact for an unsolved scan without one, otherwise Unlock.
+        /// </summary>
+        private void FinishDoorSequence()
+        {
+            GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", string.Format("<color=red>DOWNLOAD FINISHED: DOOR TO</color><color=orange> ZONE_{0}</color><color=red> UNLOCKED</color>", ConnectedDoor.Gate.CoursePortal.m_nodeA.m_zone.NavInfo.Number), false, 200.0f, 4.5f);
+            if (ConnectedDoor.m_locks.ChainedPuzzleToSolve != null && !ConnectedDoor.m_locks.ChainedPuzzleToSolve.IsSolved)
+            {
+                if (ConnectedDoor.m_locks.ChainedPuzzleToSolve.Data.TriggerAlarmOnActivate)
+                {
+                    ConnectedDoor.m_sync.AttemptDoorInteraction(eDoorInteractionType.Close);
+                }
+                else
+                {
+                    ConnectedDoor.m_sync.AttemptDoorInteraction(eDoorInteractionType.Lock_Intact);
+                }
+            }
+            else
+            {
+                ConnectedDoor.m_sync.AttemptDoorInteraction(eDoorInteractionType.Unlock);
+            }
+            GuiManager.PlayerLayer.m_objectiveTimer.SetTimerTextEnabled(false);
+            GuiManager.PlayerLayer.m_objectiveTimer.SetTimerActive(false, true);
+            RetrievingCodePhase = false;
+        }
+
+        /// <summary>
+        /// Slot numbers 1 to 5 name UniqueCommand1 to UniqueCommand5; any other number uses
+        /// UniqueCommand1.
+        /// </summary>
+        private static TERM_Command GetCommandSlot(int slotNumber)
+        {
+            switch (slotNumber)
+            {
+                case 2:
+                    return TERM_Command.UniqueCommand2;
+                case 3:
+                    return TERM_Command.UniqueCommand3;
+                case 4:
+                    return TERM_Command.UniqueCommand4;
+                case 5:
+                    return TERM_Command.UniqueCommand5;
+                default:
+                    return TERM_Command.UniqueCommand1;
+            }
+        }
+
+        /// <summary>
         /// Rebuilds the latches after a checkpoint reload. Whether the special command is still
         /// listed as removed on the replicated terminal state decides if the sequence counts as
         /// already done. Either way any tracked survival wave is stopped, because the wave event ID

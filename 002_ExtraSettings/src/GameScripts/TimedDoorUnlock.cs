@@ -37,6 +37,46 @@ namespace ExtraSettings.GameScripts
         public int TerminalIndexMain;
         public LG_Zone NodeAZone;
 
+        /// <summary>
+        /// Ties the terminal to the door: adds the repair command and the scan whose completion
+        /// starts the countdown, prints the header, and registers the door for checkpoint reloads.
+        /// UseUniqueFive picks UniqueCommand5 for the command, otherwise UniqueCommand4.
+        /// </summary>
+        public void Setup(LG_SecurityDoor Door, LG_ComputerTerminal Terminal, float TimeToUnlock, List<EnemyWaveInfo> EnemyWaves, int TerminalIndex, bool OpenDoorAfterCompletion, bool SwapNode, bool UseUniqueFive)
+        {
+            ConnectedDoor = Door;
+            ConnectedTerminal = Terminal;
+            TimeUntilUnlock = TimeToUnlock;
+            EnemyWavesList = EnemyWaves;
+            TerminalIndexMain = TerminalIndex;
+            OpenDoorOnComplete = OpenDoorAfterCompletion;
+            UsingUniqueFive = UseUniqueFive;
+            // The zone named in the finish message is node A of the door's portal, or node B when
+            // SwapNode is set.
+            NodeAZone = SwapNode ? Door.Gate.CoursePortal.m_nodeB.m_zone : Door.Gate.CoursePortal.m_nodeA.m_zone;
+            SelectedCommand = UsingUniqueFive ? TERM_Command.UniqueCommand5 : TERM_Command.UniqueCommand4;
+            // OnlyOnce: after a reload Update checks whether the command is already gone.
+            Terminal.m_command.AddCommand(SelectedCommand, $"REPAIR_SECDOOR_{Door.m_serialNumber}", new LocalizedText { UntranslatedText = $"START THE REPAIR PROCEDURE FOR SECDOOR_{Door.m_serialNumber}" }, TERM_CommandRule.OnlyOnce);
+
+            // The config has no puzzle ID, so the scan uses ID 4, the default the other configs use.
+            ChainedPuzzleData = GameDataBlockBase<ChainedPuzzleDataBlock>.GetBlock(4);
+            chainedPuzzleInstance = ChainedPuzzleManager.CreatePuzzleInstance(4, Terminal.SpawnNode.m_area, Terminal.m_wardenObjectiveSecurityScanAlign.position, Terminal.transform);
+            chainedPuzzleInstance.OnPuzzleSolved += (Action)OnChainedPuzzleSolved;
+
+            FirstTimeCommand = true;
+            Terminal.AddLine($"<color=orange>MAINTENANCE CONTROL TERMINAL FOR SECDOOR_{Door.m_serialNumber}</color>");
+
+            ExtraSetting.Managers.SyncingManager.TimedDoorsCollection.Add(new ExtraSettings.Managers.TimedUnlockDoorsListCollection
+            {
+                TimedUnlockDoorTerminal = Terminal,
+                TimedSecurityDoor = Door,
+                TimedDoorTimer = TimeToUnlock,
+                TimedDoorWaveInfo = EnemyWaves,
+                TimedDoorOpen = OpenDoorAfterCompletion
+            });
+            PluginSetup.logSource.LogDebug($"Setting up timed door SECDOOR_{Door.m_serialNumber} on TERMINAL_{Terminal.m_serialNumber}. Count: {ExtraSetting.Managers.SyncingManager.TimedDoorsCollection.Count}");
+        }
+
         #region ResetOnCheckpoint
         /// <summary>
         /// Only sets a flag; Update does the rest of the reset once the game is back InLevel.

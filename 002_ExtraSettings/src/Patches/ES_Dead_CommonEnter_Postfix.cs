@@ -28,7 +28,7 @@ namespace ExtraSettings.Patches
                 {
                     // The hunted enemy entry is picked by a single static index, so every counted
                     // kill reports against that one objective's layer.
-                    HunterEnemyObjectiveSync HuntedEnemyInfo = HunterEnemyObjectiveSetup.HuntedEnemiesInfo[EnemyAgent_Setup_Postfix.HuntedEnemyIndexStatic];
+                    ExtraSettings.ConfigFiles.HunterMainConfig HuntedEnemyInfo = HunterEnemyObjectiveSetup.HuntedEnemiesInfo[EnemyAgent_Setup_Postfix.HuntedEnemyIndexStatic];
                     // The count is captured before the increase so receivers can apply the same
                     // step from the same starting value.
                     EnemySync enemyDead = new EnemySync

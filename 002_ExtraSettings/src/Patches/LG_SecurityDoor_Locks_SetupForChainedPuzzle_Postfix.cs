@@ -32,6 +32,10 @@ namespace ExtraSettings.Patches
             if (puzzle == null)
                 return;
 
+            // A door listed in the token config for this level gets its SecurityTokenManager here,
+            // before the lookup below hooks a manager onto the door's scan.
+            SecurityTokenManager.SetupOnDoor(__instance.m_door);
+
             // Doors matching neither stored sync id get the token manager hooked on, but only when
             // a SecurityTokenManager exists in the scene. Both ids default to 0, so a door whose
             // id is 0 is skipped here.

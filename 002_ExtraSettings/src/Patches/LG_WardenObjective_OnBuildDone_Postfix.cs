@@ -42,6 +42,8 @@ namespace ExtraSettings.Patches
                 __instance.m_chainedPuzzleAlignMidObjective = __instance.m_chainedPuzzleAlign;
                 PluginSetup.logSource.LogDebug("Got null MidChainedPuzzleAlarm! Replacing it with Terminal Align!");
             }
+            // Reactors listed in the custom reactor events for this level get their wave tasks.
+            ReactorScriptManager.SetupOnReactor(__instance);
         }
 
     }

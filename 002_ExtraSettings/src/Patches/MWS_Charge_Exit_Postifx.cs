@@ -1,4 +1,5 @@
 using ExtraSettings.PluginInfo;
+using ExtraSettings.GameScripts;
 using Gear;
 using HarmonyLib;
 using Player;

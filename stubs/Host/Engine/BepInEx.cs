@@ -53,3 +53,30 @@ namespace BepInEx.Unity.IL2CPP
         public abstract void Load();
     }
 }
+
+namespace BepInEx.Unity.IL2CPP.Utils
+{
+    public static class MonoBehaviourExtensions
+    {
+        /// <summary>Runs the coroutine on the behaviour; the frames advance it.</summary>
+        public static global::UnityEngine.Coroutine StartCoroutine(this global::UnityEngine.MonoBehaviour self, System.Collections.IEnumerator coroutine) =>
+            self.StartCoroutine(coroutine);
+    }
+}
+
+namespace BepInEx.Unity.IL2CPP.UnityEngine
+{
+    public enum KeyCode
+    {
+        Alpha8 = 56,
+        Alpha9 = 57,
+    }
+
+    public static class Input
+    {
+        /// <summary>The keys held this frame; the stand-in game fills it.</summary>
+        public static readonly HashSet<KeyCode> KeysHeld = new();
+
+        public static bool GetKeyInt(KeyCode key) => KeysHeld.Contains(key);
+    }
+}
