@@ -8,6 +8,8 @@ using HarmonyLib;
 using Il2CppInterop.Runtime.Injection;
 using MTFO.Managers;
 using SNetwork;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 namespace GTFO;
@@ -22,10 +24,11 @@ public class Game
     /// Loads the plugins of the folder as BepInEx does, with the custom folder given (or the
     /// default one), then starts the game: startup, the asset events, the main menu.
     /// </summary>
-    public static Game Start(string pluginFolder, string processName, string customPath = null)
+    public static Game Start(string pluginFolder, string processName, string customPath = null, string levelFile = null)
     {
         if (customPath != null)
             ConfigManager.CustomPath = customPath;
+        LoadLevelFile(levelFile ?? Path.Combine(pluginFolder, "level.json"));
         Chainloader.Load(pluginFolder, processName);
         var game = new Game();
         GameStateManager.Current = new GameObject("GameStateManager").AddComponent<GameStateManager>();
@@ -35,8 +38,24 @@ public class Game
         Raise("AssetAPI.OnAssetBundlesLoaded", AssetAPI.OnAssetBundlesLoaded);
         Raise("AssetShardManager.OnEnemyAssetsLoaded", AssetShardManager.OnEnemyAssetsLoaded);
         game.BuildMainMenu();
+        BuildGui();
         GameStateManager.ChangeState(eGameStateName.NoLobby);
         return game;
+    }
+
+    /// <summary>Reads the level file: the active expedition and the game's data blocks by type name.</summary>
+    static void LoadLevelFile(string path)
+    {
+        var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+        var level = JsonNode.Parse(File.ReadAllText(path), null, options);
+        RundownManager.ActiveExpedition.LevelLayoutData = (uint)level["LevelLayoutData"];
+        foreach (var (typeName, blocks) in level["DataBlocks"]?.AsObject() ?? [])
+        {
+            var type = typeof(GameDataInit).Assembly.GetType($"GameData.{typeName}");
+            var list = (System.Collections.IList)type.BaseType.GetField("Blocks").GetValue(null);
+            foreach (var block in blocks.AsArray())
+                list.Add(block.Deserialize(type));
+        }
     }
 
     /// <summary>Runs each handler of a game event; as in Unity, one that throws is logged and the others go on.</summary>
@@ -57,6 +76,18 @@ public class Game
         {
             Console.WriteLine($"[Error:Unity] {what}: {(e as System.Reflection.TargetInvocationException)?.InnerException ?? e}");
         }
+    }
+
+    /// <summary>The in-game HUD: the player layer with its objective, intel, status and timer parts, and the interaction layer.</summary>
+    static void BuildGui()
+    {
+        var gui = new GameObject("GuiManager");
+        GuiManager.PlayerLayer = gui.AddComponent<PlayerGuiLayer>();
+        GuiManager.PlayerLayer.m_objectiveTimer = gui.AddComponent<PUI_ObjectiveTimer>();
+        GuiManager.PlayerLayer.m_wardenIntel = gui.AddComponent<PUI_WardenIntel>();
+        GuiManager.PlayerLayer.m_playerStatus = gui.AddComponent<PUI_LocalPlayerStatus>();
+        GuiManager.PlayerLayer.WardenObjectives = gui.AddComponent<PUI_GameObjectives>();
+        GuiManager.InteractionLayer = gui.AddComponent<InteractionGuiLayer>();
     }
 
     void BuildMainMenu()
@@ -89,7 +120,7 @@ public class Game
                 Show(words.Length > 1 ? words[1] : null);
                 break;
             case "reinit":
-                GameDataInit.ReInitialize();
+                Safely("GameDataInit.ReInitialize", GameDataInit.ReInitialize);
                 break;
             case "lobby":
                 GameStateManager.ChangeState(eGameStateName.Lobby);
@@ -106,8 +137,11 @@ public class Game
                 break;
             case "packet":
                 var sender = SNet.LobbyPlayers.FirstOrDefault(p => !p.IsLocal) ?? SNet.LocalPlayer;
-                if (!NetworkAPI.ReceiveEvent(words[1], string.Join(' ', words.Skip(2)), sender.Lookup))
-                    Console.WriteLine($"no handler for {words[1]}");
+                Safely(words[1], () =>
+                {
+                    if (!NetworkAPI.ReceiveEvent(words[1], string.Join(' ', words.Skip(2)), sender.Lookup))
+                        Console.WriteLine($"no handler for {words[1]}");
+                });
                 break;
             case "quit":
                 return false;

@@ -16,8 +16,6 @@ namespace GTFO.API
 
         public static List<SentEvent> Sent { get; } = new();
 
-        public static bool IsEventRegistered(string eventName) => handlers.ContainsKey(eventName);
-
         public static IReadOnlyCollection<string> RegisteredEvents => handlers.Keys;
 
         public static void RegisterEvent<T>(string eventName, Action<ulong, T> onReceive) where T : struct

@@ -9,9 +9,7 @@ namespace Il2CppInterop.Runtime.InteropTypes
     {
         public Il2CppObjectBase() { }
 
-        public Il2CppObjectBase(IntPtr pointer) => Pointer = pointer;
-
-        public IntPtr Pointer { get; }
+        public Il2CppObjectBase(IntPtr pointer) { }
 
         /// <summary>This object as T, or null when it is not one.</summary>
         public T TryCast<T>() where T : class => this as T;
@@ -25,7 +23,7 @@ namespace Il2CppInterop.Runtime.InteropTypes.Arrays
     /// <summary>An IL2CPP array: here a view over a managed array.</summary>
     public class Il2CppArrayBase<T> : IEnumerable<T>
     {
-        protected readonly T[] items;
+        private readonly T[] items;
 
         public Il2CppArrayBase(T[] items) => this.items = items;
 
@@ -40,8 +38,6 @@ namespace Il2CppInterop.Runtime.InteropTypes.Arrays
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
-
-        public static implicit operator T[](Il2CppArrayBase<T> array) => array?.items;
     }
 
     public class Il2CppReferenceArray<T> : Il2CppArrayBase<T>
@@ -49,8 +45,6 @@ namespace Il2CppInterop.Runtime.InteropTypes.Arrays
         public Il2CppReferenceArray(long size) : base(new T[size]) { }
 
         public Il2CppReferenceArray(T[] items) : base(items) { }
-
-        public static implicit operator Il2CppReferenceArray<T>(T[] items) => items == null ? null : new(items);
     }
 }
 

@@ -256,8 +256,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-
         public Il2CppArrayBase<T> GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
