@@ -1,5 +1,4 @@
-// Stand-in for the host: minimal types of other namespaces that this folder's types need and that
-// were not stood in for yet (UnityEngine's Animator).
+// Stand-in for the host: UnityEngine's Animator, as far as the plugins use it.
 namespace UnityEngine
 {
     public class Animator : Behaviour
