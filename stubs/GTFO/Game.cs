@@ -2,6 +2,8 @@
 // plugins are loaded, builds the main menu and runs the typed commands, one a line.
 using AssetShards;
 using CellMenu;
+using ChainedPuzzles;
+using LevelGeneration;
 using GameData;
 using GTFO.API;
 using HarmonyLib;
@@ -14,11 +16,31 @@ using UnityEngine;
 
 namespace GTFO;
 
-public class Game
+/// <summary>A typed command of the stand-in game that a partial part of Game adds: a method taking the line's words.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class CommandAttribute(string name) : Attribute
+{
+    public string Name { get; } = name;
+}
+
+/// <summary>A part of `show` that a partial part of Game adds: printed for `show` and `show NAME`.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class ShowAttribute(string name) : Attribute
+{
+    public string Name { get; } = name;
+}
+
+public partial class Game
 {
     public const string VanityItemDropsNextPath = "MovingContent/Rundown/GUIX_layer_Tier_1/CM_PageRundown_VanityItemDropsNext(Clone)";
 
     public CM_PageRundown_New RundownPage { get; private set; }
+
+    /// <summary>The level file: the active expedition, the zones, players and data blocks.</summary>
+    public JsonNode LevelFile { get; private set; }
+
+    /// <summary>The level built by `build`, or null.</summary>
+    public Level Level { get; private set; }
 
     /// <summary>
     /// Loads the plugins of the folder as BepInEx does, with the custom folder given (or the
@@ -28,9 +50,12 @@ public class Game
     {
         if (customPath != null)
             ConfigManager.CustomPath = customPath;
-        LoadLevelFile(levelFile ?? Path.Combine(pluginFolder, "level.json"));
+        var level = LoadLevelFile(levelFile ?? Path.Combine(pluginFolder, "level.json"));
         Chainloader.Load(pluginFolder, processName);
-        var game = new Game();
+        var game = new Game { LevelFile = level };
+        EnemyCostManager.Current = new GameObject("EnemyCostManager").AddComponent<EnemyCostManager>();
+        EnemyCostManager.Current.m_allowedTotalCost = (float?)level["AllowedEnemyCost"] ?? 25;
+        WardenObjectiveManager.Current = new GameObject("WardenObjectiveManager").AddComponent<WardenObjectiveManager>();
         GameStateManager.Current = new GameObject("GameStateManager").AddComponent<GameStateManager>();
         GameStateManager.ChangeState(eGameStateName.Startup);
         new GameObject("GlobalSetup").AddComponent<StartMainGame>();
@@ -44,7 +69,7 @@ public class Game
     }
 
     /// <summary>Reads the level file: the active expedition and the game's data blocks by type name.</summary>
-    static void LoadLevelFile(string path)
+    static JsonNode LoadLevelFile(string path)
     {
         var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
         var level = JsonNode.Parse(File.ReadAllText(path), null, options);
@@ -56,6 +81,7 @@ public class Game
             foreach (var block in blocks.AsArray())
                 list.Add(block.Deserialize(type));
         }
+        return level;
     }
 
     /// <summary>Runs each handler of a game event; as in Unity, one that throws is logged and the others go on.</summary>
@@ -143,10 +169,29 @@ public class Game
                         Console.WriteLine($"no handler for {words[1]}");
                 });
                 break;
+            case "build":
+                Level = Level.Build(LevelFile);
+                break;
+            case "scan":
+                foreach (var puzzle in ChainedPuzzleManager.Instances.Where(p => p.IsActive).ToArray())
+                    Safely("scan", () => puzzle.AttemptInteract(eChainedPuzzleInteraction.Solve));
+                break;
+            case "checkpoint":
+                Safely("CheckpointManager.StoreCheckpoint", () => CheckpointManager.StoreCheckpoint(Level?.Doors.LastOrDefault(d => d.LastStatus == eDoorStatus.Open)?.transform.position ?? Vector3.zero));
+                break;
+            case "reload":
+                Safely("CheckpointManager.ReloadCheckpoint", CheckpointManager.ReloadCheckpoint);
+                GameStateManager.ChangeState(eGameStateName.InLevel);
+                break;
             case "quit":
                 return false;
             default:
-                Console.WriteLine($"unknown command: {line}");
+                var command = typeof(Game).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                    .FirstOrDefault(m => m.GetCustomAttributes(typeof(CommandAttribute), false).Cast<CommandAttribute>().Any(a => a.Name == words[0]));
+                if (command == null)
+                    Console.WriteLine($"unknown command: {line}");
+                else
+                    Safely(words[0], () => command.Invoke(this, [words]));
                 break;
         }
         return true;
@@ -176,10 +221,17 @@ public class Game
             Console.WriteLine($"game state: {GameStateManager.CurrentStateName}");
             Console.WriteLine($"lobby: {string.Join(", ", SNet.LobbyPlayers)}");
         }
-        if (what is not (null or "menu"))
-            return;
-        Console.WriteLine($"rundown page: vanity item drops button {Active(RundownPage.m_buttonVanityItemDrops.gameObject)}");
-        Console.WriteLine($"rundown page: {VanityItemDropsNextPath} {Active(RundownPage.transform.FindChild(VanityItemDropsNextPath).gameObject)}");
+        if (what is null or "menu")
+        {
+            Console.WriteLine($"rundown page: vanity item drops button {Active(RundownPage.m_buttonVanityItemDrops.gameObject)}");
+            Console.WriteLine($"rundown page: {VanityItemDropsNextPath} {Active(RundownPage.transform.FindChild(VanityItemDropsNextPath).gameObject)}");
+        }
+        foreach (var method in typeof(Game).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+        {
+            var show = (ShowAttribute)method.GetCustomAttributes(typeof(ShowAttribute), false).FirstOrDefault();
+            if (show != null && (what == null || what == show.Name))
+                Safely($"show {show.Name}", () => method.Invoke(this, null));
+        }
     }
 
     static string Active(GameObject go) => go.activeSelf ? "active" : "hidden";

@@ -424,16 +424,21 @@ namespace UnityEngine
         public void Call(string message) =>
             GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, System.Type.EmptyTypes)?.Invoke(this, null);
 
+        /// <summary>Calls Start once, as Unity does before the first Update (the stand-in game may call it earlier).</summary>
+        public void RunStart()
+        {
+            if (started)
+                return;
+            started = true;
+            Call("Start");
+        }
+
         /// <summary>One frame of this behaviour: Start before its first Update, then its due Invokes and one step of each coroutine.</summary>
         public void Tick()
         {
             if (!enabled || !gameObject.activeInHierarchy)
                 return;
-            if (!started)
-            {
-                started = true;
-                Call("Start");
-            }
+            RunStart();
             Call("Update");
             for (var i = 0; i < invokes.Count; i++)
             {
