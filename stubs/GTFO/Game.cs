@@ -30,6 +30,13 @@ public class ShowAttribute(string name) : Attribute
     public string Name { get; } = name;
 }
 
+/// <summary>A thing of `use THING ...` (an interaction of the local player) that a partial part of Game adds: a method taking the line's words.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class UseAttribute(string thing) : Attribute
+{
+    public string Thing { get; } = thing;
+}
+
 public partial class Game
 {
     public const string VanityItemDropsNextPath = "MovingContent/Rundown/GUIX_layer_Tier_1/CM_PageRundown_VanityItemDropsNext(Clone)";
@@ -187,7 +194,9 @@ public partial class Game
                 return false;
             default:
                 var command = typeof(Game).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                    .FirstOrDefault(m => m.GetCustomAttributes(typeof(CommandAttribute), false).Cast<CommandAttribute>().Any(a => a.Name == words[0]));
+                    .FirstOrDefault(m => words[0] == "use"
+                        ? m.GetCustomAttributes(typeof(UseAttribute), false).Cast<UseAttribute>().Any(a => a.Thing == words.ElementAtOrDefault(1))
+                        : m.GetCustomAttributes(typeof(CommandAttribute), false).Cast<CommandAttribute>().Any(a => a.Name == words[0]));
                 if (command == null)
                     Console.WriteLine($"unknown command: {line}");
                 else
