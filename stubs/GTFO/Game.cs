@@ -63,6 +63,7 @@ public partial class Game
         EnemyCostManager.Current = new GameObject("EnemyCostManager").AddComponent<EnemyCostManager>();
         EnemyCostManager.Current.m_allowedTotalCost = (float?)level["AllowedEnemyCost"] ?? 25;
         WardenObjectiveManager.Current = new GameObject("WardenObjectiveManager").AddComponent<WardenObjectiveManager>();
+        Mastermind.Current = new GameObject("Mastermind").AddComponent<Mastermind>();
         GameStateManager.Current = new GameObject("GameStateManager").AddComponent<GameStateManager>();
         GameStateManager.ChangeState(eGameStateName.Startup);
         new GameObject("GlobalSetup").AddComponent<StartMainGame>();
@@ -88,7 +89,21 @@ public partial class Game
             foreach (var block in blocks.AsArray())
                 list.Add(block.Deserialize(type));
         }
+        Level.LoadAssets(level["Assets"]);
         return level;
+    }
+
+    /// <summary>A loaded asset of the level file: a blank prefab with its child paths, kept out of the scene as assets are.</summary>
+    /// <summary>The children of a slash-separated path under the parent, made where missing; returns the last.</summary>
+    static Transform ChildPath(Transform parent, string path)
+    {
+        foreach (var part in path.Split('/'))
+        {
+            var child = parent.FindChild(part) ?? new GameObject(part).transform;
+            child.SetParent(parent, false);
+            parent = child;
+        }
+        return parent;
     }
 
     /// <summary>Runs each handler of a game event; as in Unity, one that throws is logged and the others go on.</summary>
@@ -121,18 +136,26 @@ public partial class Game
         GuiManager.PlayerLayer.m_playerStatus = gui.AddComponent<PUI_LocalPlayerStatus>();
         GuiManager.PlayerLayer.WardenObjectives = gui.AddComponent<PUI_GameObjectives>();
         GuiManager.InteractionLayer = gui.AddComponent<InteractionGuiLayer>();
+        // The timer's title text and the status part's infection bar (a left and a right fill), which HUD parts are copied from.
+        var title = new GameObject("TitleText");
+        title.transform.SetParent(gui.transform, false);
+        GuiManager.PlayerLayer.m_objectiveTimer.m_titleText = title.AddComponent<TMPro.TextMeshPro>();
+        var infectionBar = new GameObject("InfectionBar");
+        infectionBar.transform.SetParent(gui.transform, false);
+        foreach (var side in new[] { "InfectionFill Left", "InfectionFill Right" })
+        {
+            var fill = new GameObject(side);
+            fill.transform.SetParent(infectionBar.transform, false);
+            var sprite = new GameObject("InfectionFill");
+            sprite.transform.SetParent(fill.transform, false);
+            sprite.AddComponent<SpriteRenderer>().enabled = false;
+        }
     }
 
     void BuildMainMenu()
     {
         RundownPage = new GameObject("CM_PageRundown_New").AddComponent<CM_PageRundown_New>();
-        var parent = RundownPage.transform;
-        foreach (var part in VanityItemDropsNextPath.Split('/'))
-        {
-            var child = new GameObject(part).transform;
-            child.SetParent(parent);
-            parent = child;
-        }
+        ChildPath(RundownPage.transform, VanityItemDropsNextPath);
         var button = new GameObject("CM_PageRundown_VanityItemDropsButton");
         button.transform.SetParent(RundownPage.transform);
         RundownPage.m_buttonVanityItemDrops = button.AddComponent<CM_Item>();
@@ -213,6 +236,8 @@ public partial class Game
         {
             foreach (var behaviour in MonoBehaviour.Live.ToArray())
                 Safely($"{behaviour.GetType().Name}.Update", behaviour.Tick);
+            Time.time += Time.deltaTime;
+            Clock.Time += Time.deltaTime;
         }
         Console.WriteLine($"ran {count} frame(s)");
     }

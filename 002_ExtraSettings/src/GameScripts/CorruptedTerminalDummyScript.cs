@@ -42,11 +42,11 @@ public class CorruptedTerminalDummyScript : MonoBehaviour
             GuiManager.InteractionLayer.MessageTimerVisible = false;
             LG_WardenObjective_Reactor_Update_Postfix.UpdateCorruptedUplinkCount(Reactor, WaveNumber);
         });
-        MainTerminal.m_command.AddCommand(TERM_Command.AnalyzeResult_Disabled, "UPLINK_CONNECT", new LocalizedText
+        MainTerminal.m_command.AddCommand(Commands.UPLINK_CONNECT, "UPLINK_CONNECT", new LocalizedText
         {
             UntranslatedText = "ESTABLISH AN EXTERNAL UPLINK CONNECTION"
         });
-        MainTerminal.m_command.AddCommand(TERM_Command.ReadyToCollect_Collected, "UPLINK_VERIFY", new LocalizedText
+        MainTerminal.m_command.AddCommand(TERM_Command.UniqueCommand3, "UPLINK_VERIFY", new LocalizedText
         {
             UntranslatedText = "VERIFY THE EXTERNAL UPLINK CONNECTION TO BE ABLE TO CONNECT"
         });

@@ -3,6 +3,8 @@ using ExtraSettings.Patches;
 using ExtraSettings.PluginInfo;
 using GameData;
 using LevelGeneration;
+using SNetwork;
+using System;
 using UnityEngine;
 
 namespace ExtraSettings.GameScripts
@@ -123,6 +125,9 @@ namespace ExtraSettings.GameScripts
                             if (activatorIndex == wave.HSUActivatorInfo.HSU_ActivatorIndex)
                             {
                                 core.gameObject.AddComponent<HSUActivatorReactorScript>().Setup(core);
+                                // Each HSU that comes out of the activator again counts toward this
+                                // wave.
+                                core.OnHSUExitSequence += (Action<LG_HSUActivator_Core>)((LG_HSUActivator_Core activator) => OnHSUInserted(WaveNumber));
                                 break;
                             }
                             activatorIndex++;
@@ -132,6 +137,28 @@ namespace ExtraSettings.GameScripts
             }
 
             PluginSetup.logSource.LogDebug($"Setting up custom waves on {Reactor.PublicName}. Wave entries: {Data.WaveInfo.Count}");
+        }
+
+        /// <summary>
+        /// Same pattern as the other task counts: with 2 HSUs needed, the second insert shows 2 / 2
+        /// and completes the wave. Only the master verifies.
+        /// </summary>
+        public void OnHSUInserted(int WaveNumber)
+        {
+            LG_WardenObjective_Reactor_Update_Postfix.NumberOfHSUInsertsDone++;
+            GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>HSU INSERTED. HSUS INSERTED: </color><color=orange>{LG_WardenObjective_Reactor_Update_Postfix.NumberOfHSUInsertsDone}" +
+                $" / {CurrentData.WaveInfo[WaveNumber - 1].NumberOfInstertedBigPickupItemsNeeded}" +
+                $"</color>", false);
+
+            if (LG_WardenObjective_Reactor_Update_Postfix.NumberOfHSUInsertsDone >= CurrentData.WaveInfo[WaveNumber - 1].NumberOfInstertedBigPickupItemsNeeded)
+            {
+                GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>ALL HSUS INSERTED</color>", false);
+                if (SNet.IsMaster)
+                {
+                    ConnectedReactor.OnTerminalStartupSequenceVerify();
+                }
+                LG_WardenObjective_Reactor_Update_Postfix.NumberOfHSUInsertsDone = 0;
+            }
         }
 
         /// <summary>

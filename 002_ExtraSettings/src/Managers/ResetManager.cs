@@ -54,11 +54,11 @@ public static class ResetManager
                 }
             }
         }
-        // The temperature is restored on the local player's component, while the save read it from
-        // the "TempManager" object.
+        // The temperature is restored on the "TempManager" object's component, where the save read
+        // it.
         if (Builder_BuildDone_Postfix.TemperatureZoneActive)
         {
-            var TempManager = Player.PlayerManager.GetLocalPlayerAgent().gameObject.GetComponent<PlayerTemperatureManager>();
+            var TempManager = GameObject.Find("TempManager").GetComponent<PlayerTemperatureManager>();
             TempManager.CurrentBodyTemperature = OnCheckPointSavedManager.CurrentTempBackup;
         }
         PluginSetup.logSource.LogDebug("Checkpoint Reloaded!");

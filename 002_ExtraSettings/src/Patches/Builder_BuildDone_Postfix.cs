@@ -318,6 +318,34 @@ namespace ExtraSettings.Patches
                 }
             }
 
+            // The master picks each listed door's scan from its pool (and its checkpoint scan, the
+            // first listed unless picked at random), sets it up here and sends it; the others set
+            // up the same scans in SyncDoorChange.
+            if (Patches.Builder_Build_Postfix.RandomizedScansActive && SNetwork.SNet.IsMaster)
+            {
+                foreach (var door in ExtraSettings.PluginInfo.RandomAlarmConfigSetup.RandomizedDoorsInfo[Patches.Builder_Build_Postfix.RandomizedScansStaticIndex].PossibleRandomDoors)
+                {
+                    Builder.CurrentFloor.TryGetZoneByLocalIndex(door.DoorDimension, door.DoorLayer, door.DoorIndex, out LG_Zone zone);
+                    var DoorTarget = zone.m_sourceGate.SpawnedDoor.TryCast<LG_SecurityDoor>();
+                    var Packet = new PublicStructClass.DoorChangeStruct
+                    {
+                        DoorDimensionIndex = (int)door.DoorDimension,
+                        DoorLayerType = (int)door.DoorLayer,
+                        DoorZoneIndex = (int)door.DoorIndex,
+                        CheckPointChanged = door.ChangeCheckpointChainedPuzzle,
+                        CheckPointID = door.ChangeCheckpointChainedPuzzle ? (int)door.CheckPointChainedPuzzles[door.RandomCheckpointChainedPuzzle ? Builder.SessionSeedRandom.Range(0, door.CheckPointChainedPuzzles.Length, "NO_TAG") : 0] : 0,
+                        ChainedPuzzleID = (int)door.PossibleChainedPuzzleIDs[Builder.SessionSeedRandom.Range(0, door.PossibleChainedPuzzleIDs.Length, "NO_TAG")]
+                    };
+                    if (Packet.CheckPointChanged)
+                    {
+                        DoorTarget.m_checkpointPuzzle = ChainedPuzzleManager.CreatePuzzleInstance((uint)Packet.CheckPointID, DoorTarget.Gate.ProgressionSourceArea, DoorTarget.m_bioScanAlign.position, DoorTarget.transform);
+                    }
+                    DoorTarget.SetupChainedPuzzleLock((uint)Packet.ChainedPuzzleID);
+                    NetworkAPI.InvokeEvent("Randomized_Scan_Sync", Packet, ReactorLightsOff.Patches.GameStateManager_Update_Postfix.PlayersInLobby, SNetwork.SNet_ChannelType.GameOrderCritical);
+                    PluginInfo.PluginSetup.logSource.LogDebug($"RANDOMSCAN: Setting up SecDoor_{DoorTarget.m_serialNumber} with puzzleID {Packet.ChainedPuzzleID}");
+                }
+            }
+
             if (Patches.Builder_Build_Postfix.CustomPrefabsActive)
             {
                 

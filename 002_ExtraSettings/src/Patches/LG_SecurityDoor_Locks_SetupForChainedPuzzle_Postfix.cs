@@ -1,5 +1,7 @@
 using ChainedPuzzles;
+using ExtraSettings.ConfigFiles;
 using ExtraSettings.GameScripts;
+using ExtraSettings.PluginInfo;
 using HarmonyLib;
 using LevelGeneration;
 using MTFO.API.Serialization.Converters;
@@ -8,8 +10,8 @@ using System.Text.Json.Serialization;
 namespace ExtraSettings.Patches
 {
     /// <summary>
-    /// Runs after a door's lock receives its chained puzzle. The static fields are set elsewhere
-    /// and are read each time any door is set up.
+    /// Runs after a door's lock receives its chained puzzle. The static fields are set from the
+    /// configs below as doors are set up, reset in the lobby, and read each time any door is set up.
     /// </summary>
     [HarmonyPatch(typeof(LG_SecurityDoor_Locks), nameof(LG_SecurityDoor_Locks.SetupForChainedPuzzle), typeof(ChainedPuzzleInstance))]
     public static class LG_SecurityDoor_Locks_SetupForChainedPuzzle_Postfix
@@ -35,6 +37,41 @@ namespace ExtraSettings.Patches
             // A door listed in the token config for this level gets its SecurityTokenManager here,
             // before the lookup below hooks a manager onto the door's scan.
             SecurityTokenManager.SetupOnDoor(__instance.m_door);
+
+            // Entries for this level that name this door's puzzle: a hack entry puts the hack lock
+            // on the door, an open entry sets the flags below for this door (an exit scan entry
+            // makes this scan the expedition's exit scan for the landing). The door's sync id is
+            // stored so that the token lookup below skips it.
+            OpenDoorOnScanComplete = false;
+            foreach (HackSecurityDoorConfig Config in HackDoorConfigSetup.SecurityInfo)
+            {
+                foreach (HackSecurityDoorSecondConfig Hack in Config.DoorLockInfo)
+                {
+                    if (Config.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && Config.internalEnabled && Hack.ChainedPuzzleID == puzzle.Data.persistentID)
+                    {
+                        HackDoorOpenActive = true;
+                        HackDoorStaticIndex = __instance.m_door.m_sync.GetIntID();
+                        __instance.m_door.gameObject.AddComponent<HackSecurityDoorScript>().Setup(__instance, Hack.ChainedPuzzleID, Hack.SpawnEnemyWaveOnHackMiss, Hack.SurvivalWaveSettingsID, Hack.SurvivalWavePopulationSetting);
+                    }
+                }
+            }
+            foreach (OpenDoorOnScanCompleteConfig Config in OpenDoorOnScanCompleteConfigSetup.OpenDoorInfo)
+            {
+                foreach (OpenDoorOnScanCompleteSecondConfig Open in Config.DoorInfo)
+                {
+                    if (Config.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && Config.internalEnabled && Open.ChainedPuzzleID == puzzle.Data.persistentID)
+                    {
+                        OpenDoorStaticIndex = __instance.m_door.m_sync.GetIntID();
+                        OpenDoorOnScanComplete = Open.OpenDoorOnScanComplete;
+                        if (Open.IsWardenExpeditionExitScan)
+                        {
+                            ChangeExtractionScan = true;
+                            NewExtractionScan = puzzle;
+                            NewExtractionMarker = __instance;
+                        }
+                    }
+                }
+            }
 
             // Doors matching neither stored sync id get the token manager hooked on, but only when
             // a SecurityTokenManager exists in the scene. Both ids default to 0, so a door whose

@@ -28,7 +28,7 @@ namespace ExtraSettings.Patches
         {
             if(Builder_BuildDone_Postfix.TemperatureZoneActive && PlayerManager.GetLocalPlayerAgent().IsLocallyOwned)
             {
-                var TempComponent = PlayerManager.GetLocalPlayerAgent().gameObject.GetComponent<PlayerTemperatureManager>();
+                var TempComponent = UnityEngine.GameObject.Find("TempManager").GetComponent<PlayerTemperatureManager>();
 
                 // TempPublicIndex must be a valid index into HeatDefinitions.
                 if(TempComponent.MainPlayerInfo.HeatDefinitions[TempComponent.TempPublicIndex].SlowDownMeleeCharge)

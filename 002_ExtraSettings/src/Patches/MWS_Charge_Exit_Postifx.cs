@@ -22,7 +22,7 @@ namespace ExtraSettings.Patches
                 {
                     if(PlayerManager.GetLocalPlayerAgent().IsLocallyOwned)
                     {
-                        var TempComponent = PlayerManager.GetLocalPlayerAgent().gameObject.GetComponent<PlayerTemperatureManager>();
+                        var TempComponent = UnityEngine.GameObject.Find("TempManager").GetComponent<PlayerTemperatureManager>();
 
                       
                             // A stored multiplier of 0 would divide by zero here.

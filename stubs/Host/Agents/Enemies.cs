@@ -23,6 +23,8 @@ namespace Enemies
 
         public EnemyReplicator m_replicator;
 
+        public Dam_EnemyDamageBase Damage;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Setup() { }
     }
@@ -54,8 +56,11 @@ namespace Enemies
     {
         public EnemyLocomotion m_locomotion;
 
-        public void ActivateState(Vector3 dir, float delay, float allowedToMoveDelay, bool isGlobalWakeUp) =>
+        public void ActivateState(Vector3 dir, float delay, float allowedToMoveDelay, bool isGlobalWakeUp)
+        {
             m_locomotion.CurrentStateEnum = ES_StateEnum.PathMove;
+            Console.WriteLine($"enemy {m_locomotion.name} wakes up");
+        }
     }
 
     public class ES_Hibernate

@@ -102,7 +102,14 @@ public class CellSoundPlayer
 
     public CellSoundPlayer(Vector3 position) => Position = position;
 
-    public void Post(uint eventID, bool isGlobal = false) => PostedEvents.Add(eventID);
+    /// <summary>Every event posted by any player, in order.</summary>
+    public static readonly List<(CellSoundPlayer Player, uint EventID)> Played = new();
+
+    public void Post(uint eventID, bool isGlobal = false)
+    {
+        PostedEvents.Add(eventID);
+        Played.Add((this, eventID));
+    }
 
     public void Stop() => PostedEvents.Clear();
 
@@ -174,12 +181,20 @@ public static class ProjectileManager
 {
     public static int GlueFired;
 
-    public static void WantToFireGlue(PlayerAgent sourceAgent, Vector3 position, Vector3 velocity, float expandSpeed, bool isLocal) => GlueFired++;
+    public static void WantToFireGlue(PlayerAgent sourceAgent, Vector3 position, Vector3 velocity, float expandSpeed, bool isLocal)
+    {
+        GlueFired++;
+        Console.WriteLine($"{sourceAgent?.PlayerName} fires a glue glob at speed {velocity.magnitude}");
+    }
 }
 
 public static class ToolSyncManager
 {
-    public static void WantToTagEnemy(EnemyAgent enemy) => enemy.IsTagged = true;
+    public static void WantToTagEnemy(EnemyAgent enemy)
+    {
+        enemy.IsTagged = true;
+        Console.WriteLine($"enemy {enemy.name} tagged");
+    }
 }
 
 public static class PlayerDialogManager

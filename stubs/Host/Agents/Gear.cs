@@ -33,6 +33,16 @@ namespace Gear
 
         public Transform MuzzleAlign;
 
+        /// <summary>The archetype part of the gun (reload timing); the gun updates it every frame while wielded.</summary>
+        public BulletWeaponArchetype m_archeType;
+
+        /// <summary>The bullets in the clip.</summary>
+        public int m_clip;
+
+        public int ClipSize => ArchetypeData?.DefaultClipSize ?? 0;
+
+        public void Update() => m_archeType?.Update();
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnWield() { }
 
@@ -58,6 +68,12 @@ namespace Gear
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update() { }
+    }
+
+    /// <summary>A melee weapon; its charge-up state runs while the attack button is held.</summary>
+    public class MeleeWeaponFirstPerson : ItemEquippable
+    {
+        public MWS_ChargeUp m_chargeUp = new();
     }
 
     public class MWS_ChargeUp

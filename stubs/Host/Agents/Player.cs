@@ -55,6 +55,11 @@ namespace Player
         {
             Health = Math.Max(0f, Health - damage);
             Console.WriteLine($"{Owner?.PlayerName} takes {damage} fall damage, health {Health}");
+            if (Health <= 0f && Owner?.Locomotion != null && Owner.Locomotion.m_currentStateEnum != PlayerLocomotion.PLOC_State.Downed)
+            {
+                Owner.Locomotion.m_currentStateEnum = PlayerLocomotion.PLOC_State.Downed;
+                Console.WriteLine($"{Owner.PlayerName} is down");
+            }
         }
     }
 
@@ -64,7 +69,18 @@ namespace Player
 
         public int ReloadCount;
 
-        public void DoReload() => ReloadCount++;
+        /// <summary>Reloads the wielded gun: its clip is filled from the local backpack's pack of its ammo type.</summary>
+        public void DoReload()
+        {
+            ReloadCount++;
+            if (WieldedItem is Gear.BulletWeapon weapon && weapon.Owner != null && weapon.Owner.IsLocallyOwned)
+            {
+                var pack = PlayerBackpackManager.LocalBackpack.AmmoStorage.m_ammoStorage[(int)weapon.AmmoType];
+                var taken = Math.Min(weapon.ClipSize - weapon.m_clip, pack.AmmoInPack);
+                weapon.m_clip += (int)taken;
+                pack.AmmoInPack -= taken;
+            }
+        }
     }
 
     public class PlayerLocomotion : MonoBehaviour

@@ -23,6 +23,7 @@ public class ElevatorCage : MonoBehaviour
     public void ActivateWinCondition()
     {
         m_winConditionActive = true;
+        m_interactEnter?.SetActive(true);
         Console.WriteLine("elevator cage: win condition armed");
     }
 }

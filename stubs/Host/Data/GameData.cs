@@ -26,13 +26,24 @@ namespace GameData
     {
         public string PublicAlarmName { get; set; }
         public bool TriggerAlarmOnActivate { get; set; }
+        /// <summary>Its bioscan's speed by the number of players in it (1 to 4).</summary>
+        public float[] ScanSpeeds { get; set; }
+
+        /// <summary>Stand-in for the puzzle's prefab: its scan moves (the instance gets a CP_BasicMovable).</summary>
+        public bool IsMovable { get; set; }
     }
 
-    public class EnemyDataBlock : GameDataBlockBase<EnemyDataBlock> { }
+    public class EnemyDataBlock : GameDataBlockBase<EnemyDataBlock>
+    {
+        /// <summary>Stand-in for the enemy's prefab: it carries a PouncerBehaviour.</summary>
+        public bool PouncerBehaviour { get; set; }
+    }
 
     public class ArchetypeDataBlock : GameDataBlockBase<ArchetypeDataBlock>
     {
         public float DefaultReloadTime { get; set; }
+        public int DefaultClipSize { get; set; }
+        public float Damage { get; set; }
     }
 
     public class BoosterImplantDataBlock : GameDataBlockBase<BoosterImplantDataBlock> { }
@@ -40,6 +51,14 @@ namespace GameData
     public class WardenObjectiveDataBlock : GameDataBlockBase<WardenObjectiveDataBlock>
     {
         public uint ChainedPuzzleToActive { get; set; }
+    }
+
+    /// <summary>A reactor startup wave: how long its warm-up, its wave and its wait for verify last, in seconds.</summary>
+    public class ReactorWaveData
+    {
+        public float Warmup { get; set; } = 2f;
+        public float Wave { get; set; } = 4f;
+        public float Verify { get; set; } = 30f;
     }
 
     /// <summary>PlayerAgent.PlayerData: a player's health, movement, ammo and stamina.</summary>

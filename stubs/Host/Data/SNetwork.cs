@@ -63,11 +63,15 @@ namespace SNetwork
 
         public static int ReloadCount { get; private set; }
 
+        /// <summary>The game's synced objects (terminals, ...) keep their state when a checkpoint is stored, and go back to it on a reload.</summary>
+        public static event Action OnStore, OnReload;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void StoreCheckpoint(Vector3 doorLockPosition)
         {
             HasCheckpoint = true;
             CheckpointPosition = doorLockPosition;
+            OnStore?.Invoke();
             Console.WriteLine($"checkpoint stored at {doorLockPosition}");
         }
 
@@ -75,6 +79,7 @@ namespace SNetwork
         public static void ReloadCheckpoint()
         {
             ReloadCount++;
+            OnReload?.Invoke();
             Console.WriteLine(HasCheckpoint ? $"checkpoint reloaded at {CheckpointPosition}" : "checkpoint reloaded: none stored");
         }
     }

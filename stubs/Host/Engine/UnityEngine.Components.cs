@@ -64,7 +64,8 @@ namespace UnityEngine
 
         public Material[] sharedMaterials = [];
 
-        private Renderer instancedFor;
+        // An object field (not a Renderer one), so that a copy's is not pointed at the copy: a copy makes its own instances on first read.
+        private object instancedFor;
 
         /// <summary>This renderer's own copies of its materials, made on first read, as Unity does.</summary>
         public Il2CppReferenceArray<Material> materials

@@ -81,6 +81,15 @@ namespace UnityEngine
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
+        /// <summary>Gives a copy its own lists (with the same items), as Unity's copy of serialized fields does.</summary>
+        internal void CopyLists()
+        {
+            for (var type = GetType(); type != typeof(Object); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.GetValue(this) is IList list && list.GetType().IsGenericType && list.GetType().GetGenericTypeDefinition() == typeof(List<>))
+                        field.SetValue(this, System.Activator.CreateInstance(list.GetType(), list));
+        }
+
         /// <summary>Points the copy's fields that name an object of the copied tree at its copy, as Unity does.</summary>
         internal void Remap(Dictionary<Object, Object> map)
         {
@@ -128,7 +137,10 @@ namespace UnityEngine
 
         public bool active { get => activeSelf; set => activeSelf = value; }
 
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !isPrefabAsset && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        /// <summary>A prefab of a loaded asset bundle, not an object of the scene: it and its children are never active in the hierarchy (Find and FindObjectsOfType skip them, FindObjectsOfTypeAll sees them); its copies are scene objects.</summary>
+        public bool isPrefabAsset;
 
         public void SetActive(bool value) => activeSelf = value;
 
@@ -229,6 +241,7 @@ namespace UnityEngine
                 if (component is Transform)
                     continue;
                 var clone = (Component)component.ShallowCopy();
+                clone.CopyLists();
                 clone.gameObject = copy;
                 if (clone is MonoBehaviour behaviour)
                     behaviour.ResetRun();
@@ -296,9 +309,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Finds a descendant by a slash-separated path of child names, or null.</summary>
+        /// <summary>Finds a descendant by a slash-separated path of child names, or null; the empty path is the transform itself, as in Unity.</summary>
         public Transform FindChild(string path)
         {
+            if (path == "")
+                return this;
             var current = this;
             foreach (var part in path.Split('/'))
             {

@@ -41,6 +41,7 @@ namespace ChainedPuzzles
                 case eChainedPuzzleInteraction.Solve:
                     IsActive = false;
                     IsSolved = true;
+                    GetComponent<CP_PlayerScanner>()?.StopScan();
                     OnPuzzleSolved?.Invoke();
                     break;
                 case eChainedPuzzleInteraction.Deactivate:
@@ -71,6 +72,9 @@ namespace ChainedPuzzles
             instance.Data = data;
             instance.m_parent = gameObject;
             instance.m_sourceArea = sourceArea;
+            var scanner = gameObject.AddComponent<CP_PlayerScanner>();
+            if (data?.ScanSpeeds != null)
+                scanner.m_scanSpeeds = data.ScanSpeeds;
             Instances.Add(instance);
             return instance;
         }

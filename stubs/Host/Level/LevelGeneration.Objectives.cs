@@ -112,6 +112,9 @@ namespace LevelGeneration
     public struct pReactorState
     {
         public eReactorStatus status;
+
+        /// <summary>Set when a wave's verify time ran out and the wave started again.</summary>
+        public bool verifyFailed;
     }
 
     public class LG_WardenObjective_Reactor : MonoBehaviour
@@ -139,12 +142,101 @@ namespace LevelGeneration
         /// <summary>How many startup waves were verified from a terminal.</summary>
         public int m_verifiedWaves;
 
-        public void OnLateBuildJob() => m_lateBuildDone = true;
+        /// <summary>The startup waves of the level file, in order.</summary>
+        public readonly List<ReactorWaveData> m_waves = new();
 
+        /// <summary>The startup wave running (1-based), 0 before the startup.</summary>
+        public int m_currentWaveCount;
+
+        public int m_waveCountMax => m_waves.Count;
+
+        public ReactorWaveData m_currentWaveData => m_currentWaveCount > 0 ? m_waves[m_currentWaveCount - 1] : null;
+
+        /// <summary>Seconds left in the current startup phase.</summary>
+        public float m_stateTimer;
+
+        public bool InStartupWave => m_currentState.status is eReactorStatus.Startup_intro or eReactorStatus.Startup_intense or eReactorStatus.Startup_waitForVerify;
+
+
+        /// <summary>The reactor's terminal, spawned from m_terminalPrefab at m_terminalAlign by the late build job.</summary>
+        public LG_ComputerTerminal m_terminal;
+
+        /// <summary>The late build job: the reactor's terminal is spawned from its prefab at the terminal align.</summary>
+        public void OnLateBuildJob()
+        {
+            if (m_terminalPrefab != null)
+            {
+                var terminal = Instantiate(m_terminalPrefab, m_terminalAlign);
+                m_terminal = terminal.GetComponentInChildren<LG_ComputerTerminal>() ?? terminal.AddComponent<LG_ComputerTerminal>();
+                m_terminal.m_terminalItem.SpawnNode = m_reactorArea?.m_courseNode;
+            }
+            m_lateBuildDone = true;
+        }
+
+        /// <summary>A wave is verified: the next wave starts, or the startup is complete after the last one. Outside a startup wave nothing happens.</summary>
         public void OnTerminalStartupSequenceVerify()
         {
+            if (!InStartupWave)
+            {
+                Console.WriteLine($"{PublicName}: verify ignored ({m_currentState.status})");
+                return;
+            }
             m_verifiedWaves++;
             Console.WriteLine($"{PublicName}: startup wave {m_verifiedWaves} verified");
+            if (m_currentWaveCount < m_waveCountMax)
+                StartWave(m_currentWaveCount + 1);
+            else
+                SetStatus(eReactorStatus.Startup_complete, 0);
+        }
+
+        /// <summary>The startup begins (REACTOR_STARTUP): wave 1 warms up. Only from idle, with waves to run.</summary>
+        public bool AttemptStartup()
+        {
+            if (m_currentState.status is not (eReactorStatus.Inactive_Idle or eReactorStatus.Active_Idle) || m_waveCountMax == 0)
+            {
+                Console.WriteLine($"{PublicName}: startup refused ({m_currentState.status}, {m_waveCountMax} wave(s))");
+                return false;
+            }
+            StartWave(1);
+            return true;
+        }
+
+        void StartWave(int wave)
+        {
+            m_currentWaveCount = wave;
+            m_currentState.verifyFailed = false;
+            SetStatus(eReactorStatus.Startup_intro, m_currentWaveData.Warmup);
+        }
+
+        void SetStatus(eReactorStatus status, float time)
+        {
+            m_currentState.status = status;
+            m_stateTimer = time;
+            Console.WriteLine($"{PublicName}: wave {m_currentWaveCount}/{m_waveCountMax} {status}");
+        }
+
+        /// <summary>One frame of the startup: the warm-up, then the wave, then the wait for verify; when the verify time runs out the wave starts again.</summary>
+        void RunStartup()
+        {
+            if (!InStartupWave)
+                return;
+            m_stateTimer -= Time.deltaTime;
+            if (m_stateTimer > 0)
+                return;
+            switch (m_currentState.status)
+            {
+                case eReactorStatus.Startup_intro:
+                    SetStatus(eReactorStatus.Startup_intense, m_currentWaveData.Wave);
+                    break;
+                case eReactorStatus.Startup_intense:
+                    SetStatus(eReactorStatus.Startup_waitForVerify, m_currentWaveData.Verify);
+                    break;
+                default:
+                    Console.WriteLine($"{PublicName}: wave {m_currentWaveCount} verify failed");
+                    StartWave(m_currentWaveCount);
+                    m_currentState.verifyFailed = true;
+                    break;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,7 +246,7 @@ namespace LevelGeneration
         public void Start() { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Update() { }
+        public void Update() => RunStartup();
     }
 
     public struct pPowerGeneratorState
@@ -189,6 +281,16 @@ namespace LevelGeneration
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SyncStatusChanged(pPowerGeneratorState state, bool isDropinState) => m_state = state;
+
+        /// <summary>A player inserts a power cell: the generator powers on, if it can take one and is not powered yet.</summary>
+        public bool InsertPowerCell()
+        {
+            if (!m_canTakePowerCell || m_state.status == ePowerGeneratorStatus.PoweredOn)
+                return false;
+            m_canTakePowerCell = false;
+            SyncStatusChanged(new pPowerGeneratorState { status = ePowerGeneratorStatus.PoweredOn }, false);
+            return true;
+        }
     }
 
     public class LG_PowerGeneratorCluster : MonoBehaviour
@@ -229,7 +331,12 @@ namespace LevelGeneration
 
         public bool m_isDNASampleObjective;
 
-        public void Setup() => m_isSetup = true;
+        /// <summary>Set up where its terminal item spawned.</summary>
+        public void Setup()
+        {
+            m_isSetup = true;
+            SpawnNode ??= m_terminalItemComp?.SpawnNode;
+        }
 
         public void SetupAsDNASampleObjective() => m_isDNASampleObjective = true;
     }
@@ -274,14 +381,42 @@ namespace LevelGeneration
         public void SetupAsWardenObjective() => m_isWardenObjective = true;
 
         public void SyncStatusChanged(ref pHSUActivatorState newState, bool isRecall) => m_state = newState;
+
+        /// <summary>How many HSUs were inserted.</summary>
+        public int m_insertCount;
+
+        /// <summary>
+        /// A player inserts an HSU: only while the insert interaction is on and no HSU is in. It goes
+        /// in, the sequence runs, and the item comes out again (the exit sequence).
+        /// </summary>
+        public bool InsertHSU()
+        {
+            if (m_insertHSUInteraction == null || !m_insertHSUInteraction.IsActive || m_state.status is not (eHSUActivatorStatus.NoHSU or eHSUActivatorStatus.WaitingForInsert))
+                return false;
+            m_insertCount++;
+            var state = new pHSUActivatorState { status = eHSUActivatorStatus.Inserted };
+            SyncStatusChanged(ref state, false);
+            state = new pHSUActivatorState { status = eHSUActivatorStatus.Extracted };
+            SyncStatusChanged(ref state, false);
+            m_stateReplicator.SetStateUnsynced(state);
+            OnHSUExitSequence?.Invoke(this);
+            return true;
+        }
     }
 
     public class WO_HSUFindTakeSample
     {
         public LG_HSU m_hsu;
 
+        /// <summary>The objective's HSU is the one of the function object given, set up as the sample objective.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnSetupFunctionGO(GameObject GO, Component setupComponent) { }
+        public void OnSetupFunctionGO(GameObject GO, Component setupComponent)
+        {
+            if (setupComponent is not LG_HSU hsu)
+                return;
+            m_hsu = hsu;
+            hsu.SetupAsDNASampleObjective();
+        }
     }
 
     public class LG_DimensionPortal : MonoBehaviour

@@ -320,10 +320,28 @@ namespace LevelGeneration
 
         public bool m_hackIntroSolved;
 
-        public void OnPuzzleHackIntroSolved() => m_hackIntroSolved = true;
+        /// <summary>The hack of the lock is done: the hack interaction goes, the lock's chained puzzle is next.</summary>
+        public void OnPuzzleHackIntroSolved()
+        {
+            m_hackIntroSolved = true;
+            m_intHack.SetActive(false);
+            Console.WriteLine($"door {m_door.m_sync.m_id}: hack lock solved");
+        }
 
+        /// <summary>The lock takes the puzzle; when the puzzle (still the lock's) is solved, the door unlocks and can be opened.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetupForChainedPuzzle(ChainedPuzzleInstance puzzle) => ChainedPuzzleToSolve = puzzle;
+        public void SetupForChainedPuzzle(ChainedPuzzleInstance puzzle)
+        {
+            ChainedPuzzleToSolve = puzzle;
+            if (puzzle != null)
+                puzzle.OnPuzzleSolved += () =>
+                {
+                    if (ChainedPuzzleToSolve != puzzle)
+                        return;
+                    m_door.m_sync.AttemptDoorInteraction(eDoorInteractionType.Unlock);
+                    m_intOpenDoor?.SetActive(true);
+                };
+        }
     }
 
     public class LG_Light : MonoBehaviour

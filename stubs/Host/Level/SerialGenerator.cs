@@ -9,6 +9,11 @@ public static class SerialGenerator
 
     private static System.Random random;
 
+    private static int lastSerialNo = 500;
+
+    /// <summary>The next serial number of a terminal or item that has none (counted from 501).</summary>
+    public static int GetUniqueSerialNo() => ++lastSerialNo;
+
     public static string GetCodeWord()
     {
         random ??= new System.Random(Seed);
