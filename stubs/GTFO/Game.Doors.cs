@@ -45,7 +45,7 @@ public partial class Game
     }
 
     /// <summary>
-    /// `use door ZONE`: the local player interacts with the door: a shown hack lock or message is all
+    /// `use door DOOR`: the local player interacts with the door: a shown hack lock or message is all
     /// it gets; otherwise a locked door's chained puzzle activates, and an unlocked or closed door opens.
     /// </summary>
     [Use("door")]
