@@ -203,7 +203,7 @@ public class Level
             ElevatorShaftLanding.Current = Place<ElevatorShaftLanding>(zone, 0, "ElevatorShaftLanding");
             ElevatorShaftLanding.Current.m_marker = Child(ElevatorShaftLanding.Current.transform, "NavMarker", Vector3.zero).gameObject.AddComponent<NavMarker>();
             ElevatorShaftLanding.Current.m_marker.TrackingTrans = ElevatorShaftLanding.Current.m_marker.transform;
-            exitPuzzle = (uint?)(data["Elevator"] as JsonObject)?["ChainedPuzzle"] ?? (uint?)data["ExitScan"] ?? 1;
+            exitPuzzle = (uint?)(data["Elevator"] as JsonObject)?["ChainedPuzzle"] ?? 1;
         }
         foreach (var enemy in data["Enemies"]?.AsArray() ?? [])
             AddEnemy(zone, enemy);

@@ -59,8 +59,8 @@ public class LightsOnTerminalScript : MonoBehaviour
         ConnectedData = data;
         ConnectedDoor = zoneDoor;
         VerificationTerminal = verificationTerminal;
-        MainCommandSlot = GetCommandSlot(data.UniqueCommandSlotNumber);
-        VerificationCommandSlot = GetCommandSlot(data.UniqueCommandSlotForVerification);
+        MainCommandSlot = Commands.GetCommandSlot(data.UniqueCommandSlotNumber);
+        VerificationCommandSlot = Commands.GetCommandSlot(data.UniqueCommandSlotForVerification);
         isFirstTime = true;
         isFirstTimeForVerification = data.VerifyCommandFromOtherTerminal;
         NeedVerificationCode = false;
@@ -146,27 +146,6 @@ public class LightsOnTerminalScript : MonoBehaviour
     {
         EndCodeRetrieval();
         EndSequence();
-    }
-
-    /// <summary>
-    /// Slot numbers 1 to 5 name UniqueCommand1 to UniqueCommand5; any other number uses
-    /// UniqueCommand1.
-    /// </summary>
-    private static TERM_Command GetCommandSlot(int slotNumber)
-    {
-        switch (slotNumber)
-        {
-            case 2:
-                return TERM_Command.UniqueCommand2;
-            case 3:
-                return TERM_Command.UniqueCommand3;
-            case 4:
-                return TERM_Command.UniqueCommand4;
-            case 5:
-                return TERM_Command.UniqueCommand5;
-            default:
-                return TERM_Command.UniqueCommand1;
-        }
     }
 
     /// <summary>

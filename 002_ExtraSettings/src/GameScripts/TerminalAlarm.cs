@@ -35,7 +35,6 @@ using Il2CppSystem.Runtime.Remoting.Messaging;
 using ExtraSettings.StructFiles;
 using GameEvent;
 
-
 namespace ExtraSettings.GameScripts
 {
     /// <summary>
@@ -87,8 +86,8 @@ namespace ExtraSettings.GameScripts
             ConnectedDoor = door;
             CurrentData = data;
             ConnectedCodeTerminal = codeTerminal;
-            SpecialCommandSlot = GetCommandSlot(data.MainCommandSlot);
-            CodeVerificationSlot = GetCommandSlot(data.VerificationCommandSlot);
+            SpecialCommandSlot = Commands.GetCommandSlot(data.MainCommandSlot);
+            CodeVerificationSlot = Commands.GetCommandSlot(data.VerificationCommandSlot);
             SurvivalSettings = data.SurvivalWaveSettings;
             SurvivalPopulation = data.SurvivalWavePopulation;
             WaveDelay = data.SpawnDelay;
@@ -208,27 +207,6 @@ namespace ExtraSettings.GameScripts
             GuiManager.PlayerLayer.m_objectiveTimer.SetTimerTextEnabled(false);
             GuiManager.PlayerLayer.m_objectiveTimer.SetTimerActive(false, true);
             RetrievingCodePhase = false;
-        }
-
-        /// <summary>
-        /// Slot numbers 1 to 5 name UniqueCommand1 to UniqueCommand5; any other number uses
-        /// UniqueCommand1.
-        /// </summary>
-        private static TERM_Command GetCommandSlot(int slotNumber)
-        {
-            switch (slotNumber)
-            {
-                case 2:
-                    return TERM_Command.UniqueCommand2;
-                case 3:
-                    return TERM_Command.UniqueCommand3;
-                case 4:
-                    return TERM_Command.UniqueCommand4;
-                case 5:
-                    return TERM_Command.UniqueCommand5;
-                default:
-                    return TERM_Command.UniqueCommand1;
-            }
         }
 
         /// <summary>
