@@ -16,7 +16,7 @@ public class DoorJobsTests
         """;
 
     const string Hack = """[{ "LevelID": 100, "internalEnabled": true, "DoorLockInfo": [{ "ChainedPuzzleID": 5, "SpawnEnemyWaveOnHackMiss": true, "SurvivalWaveSettingsID": 11, "SurvivalWavePopulationSetting": 12 }] }]""";
-    const string Open = """[{ "LevelID": 100, "internalEnabled": true, "DoorInfo": [{ "ChainedPuzzleID": 5, "OpenDoorOnScanComplete": true }, { "ChainedPuzzleID": 7, "IsWardenExpeditionExitScan": true }] }]""";
+    const string Open = """[{ "LevelID": 100, "internalEnabled": true, "DoorInfo": [{ "ChainedPuzzleID": 5, "IsWardenExpeditionExitScan": true }, { "ChainedPuzzleID": 6, "OpenDoorOnScanComplete": true }, { "ChainedPuzzleID": 7 }] }]""";
     const string Timed = """
         [{ "LevelID": 100, "internalEnabled": true, "DoorsInfo": [{ "DoorIndex": 2, "TerminalZoneIndex": 1, "TimeUntilUnlock": 1, "OpenDoorAfterCompletion": true,
            "EnemyWaves": [{ "SurvivalWaveSettingsID": 21, "SurvivalWavePopulationID": 22 }, { "SurvivalWaveSettingsID": 23, "SurvivalWavePopulationID": 24, "Delay": 10 }] }] }]
@@ -60,13 +60,14 @@ public class DoorJobsTests
         var output = Run("OpenDoorOnScanComplete.json", Open,
             "show level", "use door SECDOOR_101", "scan", "use door SECDOOR_104", "scan", "use door SECDOOR_105", "scan");
 
-        Assert.Matches(@"elevator landing: puzzle 7 at \(300.00, 0.00, -2.00\) .*, marker at \(300.00, 0.00, 0.00\)", output);
-        Assert.Contains("door 101: Open -> Open", After(output, "use door SECDOOR_101"));
+        Assert.Matches(@"elevator landing: puzzle 5 at \(100.00, 0.00, -2.00\) .*, marker at \(100.00, 0.00, 0.00\)", output);
+        // The exit scan door, set up first, wins once; the doors after it keep their own scans.
+        Assert.Single(Regex.Matches(After(output, "use door SECDOOR_101").Split("> use door SECDOOR_104")[0], "win condition solved: MainLayer"));
+        Assert.Contains("door 104: Open -> Open", After(output, "use door SECDOOR_104"));
         // The door set up after the opening one only unlocks: the flag is the configured door's.
-        var second = After(output, "use door SECDOOR_104").Split("> use door SECDOOR_105")[0];
-        Assert.Contains("door 104: Unlock -> Unlocked", second);
-        Assert.DoesNotMatch("door 104: Open|win condition", second);
-        Assert.Contains("win condition solved: MainLayer", After(output, "use door SECDOOR_105"));
+        var third = After(output, "use door SECDOOR_105");
+        Assert.Contains("door 105: Unlock -> Unlocked", third);
+        Assert.DoesNotMatch("door 105: Open|win condition", third);
     }
 
     [Fact]
@@ -90,8 +91,8 @@ public class DoorJobsTests
     public void TheAlarmCommandScansThenWantsTheLoggedCodeWhichStopsTheWaveAndFreesTheDoor()
     {
         var output = Run("TerminalAlarms.json", Alarm,
-            "show terminals", "terminal Reality/MainLayer/1 0 DOOR_OVERRIDE", "frames 2", "scan", "frames 2", "show hud",
-            "terminal Reality/MainLayer/1 0 DOOR_VERIFY WRONG", "frames 1", "terminal Reality/MainLayer/1 0 DOOR_VERIFY NEBULA", "frames 2", "show hud");
+            "checkpoint", "show terminals", "terminal Reality/MainLayer/1 0 DOOR_OVERRIDE", "frames 2", "scan", "frames 2", "show hud",
+            "terminal Reality/MainLayer/1 0 DOOR_VERIFY WRONG", "frames 1", "terminal Reality/MainLayer/1 0 DOOR_VERIFY NEBULA", "frames 2", "show hud", "reload");
 
         Assert.Contains("log SECDOOR_104_VERIFICATION.LOG: THE VERIFICATION CODE FOR SECDOOR_104 IS NEBULA", output);
         var codePhase = After(output, "scan");
@@ -101,6 +102,8 @@ public class DoorJobsTests
         Assert.Contains("TERMINAL_102 output: INCORRECT VERIFICATION CODE DETECTED", After(output, "terminal Reality/MainLayer/1 0 DOOR_VERIFY WRONG"));
         var right = After(output, "terminal Reality/MainLayer/1 0 DOOR_VERIFY NEBULA");
         Assert.Matches("mastermind: event 1 stopped(.*\n)*.*DOWNLOAD FINISHED: DOOR TO</color><color=orange> ZONE_1</color><color=red> UNLOCKED(.*\n)*door 104: Lock_Intact(.*\n)*hud timer: hidden", right);
+        // The stopped wave is gone at a reload, which goes on to the game's own.
+        Assert.Contains("checkpoint reloaded at", After(output, "reload"));
     }
 
     const string RandomAlarms = """[{ "LevelID": 100, "internalEnabled": true, "PossibleRandomDoors": [{ "DoorIndex": 2, "PossibleChainedPuzzleIDs": [5, 7], "ChangeCheckpointChainedPuzzle": true, "CheckPointChainedPuzzles": [4] }] }]""";
@@ -122,7 +125,8 @@ public class DoorJobsTests
 
     const string Tokens = """
         [{ "LevelID": 100, "internalEnabled": true, "TokenConfigs": [{ "AmountOfTokensToCollect": 2, "DoorLockdownMessage": "COLLECT THE TOKENS", "UIMessage": "TOKENS", "PrefabToSpawn": "assets/orb.prefab", "DoorZoneIndex": 2,
-           "Layouts": [{ "TokenPositions": [{ "TokenPosition": { "x": 10 } }, { "TokenPosition": { "x": 20 } }, { "TokenPosition": { "x": 30 } }] }, { "TokenPositions": [{ "TokenPosition": { "x": 40 } }, { "TokenPosition": { "x": 50 } }] }] }] }]
+           "Layouts": [{ "TokenPositions": [{ "TokenPosition": { "x": 10 } }, { "TokenPosition": { "x": 20 } }, { "TokenPosition": { "x": 30 } }] }, { "TokenPositions": [{ "TokenPosition": { "x": 40 } }, { "TokenPosition": { "x": 50 } }] }] },
+          { "AmountOfTokensToCollect": 1, "DoorLockdownMessage": "ONE MORE TOKEN", "PrefabToSpawn": "assets/orb.prefab", "DoorZoneIndex": 3, "Layouts": [{ "TokenPositions": [{ "TokenPosition": { "x": 60 } }] }] }] }]
         """;
 
     // A token packet's door: zone 2 of the main layer in reality.
@@ -132,7 +136,7 @@ public class DoorJobsTests
     public void TheDoorScanLocksTheDoorDownUntilEnoughOrbsAreCollected()
     {
         var output = Run("ExtraSecurityScans.json", Tokens,
-            "use door SECDOOR_104", "scan", "use door SECDOOR_104", "show doors", "use orb 1", "use orb 1", "show hud", "use orb 0", "show doors", "show hud");
+            "use door SECDOOR_104", "scan", "use door SECDOOR_104", "show doors", "use orb 1", "use orb 1", "show hud", "use orb 0", "show doors", "show hud", "use door SECDOOR_105", "scan");
 
         var lockdown = After(output, "scan");
         Assert.Contains("door 104: Close -> Closed", lockdown);
@@ -144,6 +148,10 @@ public class DoorJobsTests
         Assert.Contains("title \"TOKENS <color=orange>1</color> / <color=orange>2</color>\"", After(output, "show hud"));
         var last = After(output, "use orb 0");
         Assert.Matches("door 104: Open -> Open(.*\n)*.*message hidden(.*\n)*hud timer: hidden", last);
+        // A second token door's scan drives its own manager.
+        var second = After(output, "use door SECDOOR_105");
+        Assert.Contains("door 105: Close -> Closed", second);
+        Assert.Contains("""sent Sync_Security_Manager_Setup {"DoorZoneIndex":3,""", second);
     }
 
     [Fact]

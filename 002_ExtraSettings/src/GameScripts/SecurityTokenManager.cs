@@ -66,8 +66,8 @@ namespace ExtraSettings.GameScripts
         }
 
         /// <summary>
-        /// Hooked onto every door's scan by the door lock patch, so only a solved scan on this
-        /// manager's own door starts the lockdown, and only once. The master picks the layout and
+        /// Hooked onto its own door's scan by the door lock patch; only a solved scan on that door
+        /// starts the lockdown, and only once. The master picks the layout and
         /// sends it; the others start when that packet arrives.
         /// </summary>
         public void OnChainedPuzzleComplete()

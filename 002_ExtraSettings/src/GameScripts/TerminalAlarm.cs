@@ -226,10 +226,8 @@ namespace ExtraSettings.GameScripts
                 isFirstTime = false;
                 if (SurvivalWaveEventID > 0)
                 {
-                    // The out value is used without checking the bool TryGetEvent returns, so this
-                    // relies on the ID still resolving to an event.
-                    Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent);
-                    var SurvivalWave = mMEvent.TryCast<SurvivalWave>();
+                    // A wave the right code already stopped is gone, so TryGetEvent finds nothing.
+                    var SurvivalWave = Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent) ? mMEvent.TryCast<SurvivalWave>() : null;
                     if (SurvivalWave != null) SurvivalWave.StopEvent();
                     // Zero marks "no wave tracked"; the guard above depends on real IDs being
                     // greater than zero.
@@ -248,8 +246,7 @@ namespace ExtraSettings.GameScripts
                 isFirstTime = true;
                 if (SurvivalWaveEventID > 0)
                 {
-                    Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent);
-                    var SurvivalWave = mMEvent.TryCast<SurvivalWave>();
+                    var SurvivalWave = Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent) ? mMEvent.TryCast<SurvivalWave>() : null;
                     if (SurvivalWave != null) SurvivalWave.StopEvent();
                     SurvivalWaveEventID = 0;
                 }

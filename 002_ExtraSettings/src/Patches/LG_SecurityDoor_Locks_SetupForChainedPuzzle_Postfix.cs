@@ -73,23 +73,21 @@ namespace ExtraSettings.Patches
                 }
             }
 
-            // Doors matching neither stored sync id get the token manager hooked on, but only when
-            // a SecurityTokenManager exists in the scene. Both ids default to 0, so a door whose
-            // id is 0 is skipped here.
+            // Doors matching neither stored sync id get their own SecurityTokenManager hooked on,
+            // when they have one. Both ids default to 0, so a door whose id is 0 is skipped here.
             if (HackDoorStaticIndex != __instance.m_door.m_sync.GetIntID() && OpenDoorStaticIndex != __instance.m_door.m_sync.GetIntID())
             {
-                var Manager = UnityEngine.GameObject.FindAnyObjectByType<SecurityTokenManager>();
+                var Manager = __instance.m_door.gameObject.GetComponent<SecurityTokenManager>();
                 if (Manager != null)
                 {
                     __instance.m_chainedPuzzleOnGui.SetPuzzle(puzzle);
                     puzzle.OnPuzzleSolved += (System.Action)Manager.OnChainedPuzzleComplete;
                 }
             }
-            // With the extraction swap on, this door shows NewExtractionScan instead of its own
-            // puzzle, and solving it completes the main layer's win condition. The return skips
-            // the door opening branch below. It also runs for every door set up while the flag is
-            // true, adding one handler per door.
-            if (ChangeExtractionScan == true)
+            // The exit scan door shows NewExtractionScan instead of its own puzzle, and solving it
+            // completes the main layer's win condition. The return skips the door opening branch
+            // below. ChangeExtractionScan stays set for the landing, so the door is matched too.
+            if (ChangeExtractionScan == true && NewExtractionMarker == __instance)
             {
                 __instance.m_chainedPuzzleOnGui.SetPuzzle(NewExtractionScan);
                 NewExtractionScan.OnPuzzleSolved += (System.Action)(() =>
@@ -100,9 +98,9 @@ namespace ExtraSettings.Patches
                 return;
             }
 
-            // Opening on scan only applies when the extraction swap is off, since the branch above
+            // Opening on scan applies to any door but the exit scan door, since the branch above
             // returns first.
-            if (ChangeExtractionScan == false && OpenDoorOnScanComplete == true)
+            if (OpenDoorOnScanComplete == true)
             {
                 __instance.m_chainedPuzzleOnGui.SetPuzzle(puzzle);
                 puzzle.OnPuzzleSolved += (System.Action)(() =>
