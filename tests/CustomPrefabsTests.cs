@@ -101,6 +101,7 @@ public class CustomPrefabsTests
         Assert.Contains("fog sphere volume at (22.00, 2.00, 3.00): Lights Override x0, radius 1..8, order 1", output);
         Assert.Contains($"      Custom_HSU at (22.00, 0.00, 2.00){Turned}: LG_HSU set up, sample objective, puzzle 4", output);
         Assert.Contains("HSU sample objective: Zone_Reality/MainLayer/0/Area_B/SupplyCrate/HSUAlign/Custom_HSU", output);
+        Assert.DoesNotContain($"  HSU at (1.00, 0.00, 2.00){Plain}: LG_HSU", output);
         Assert.Contains($"  Kiosk at (104.00, 0.00, 0.00){Plain}: LG_ComputerTerminal TERMINAL_501", output);
         Assert.Contains($"  GenRack at (110.00, 0.00, 10.00){Plain}: LG_PowerGeneratorCluster CLUSTER_1 (1 generator(s)), LG_GenericTerminalItem, LG_WardenObjective_Reactor late build done, terminal prefab Terminal_Mini, aligns Slot1/Scan/Slot2", output);
         Assert.Contains($"      GEN_A at (111.00, 0.00, 10.00){Plain}: LG_PowerGenerator_Core cell distribution objective", output);
@@ -110,6 +111,11 @@ public class CustomPrefabsTests
         Assert.Contains("FX light Zone_Reality/MainLayer/1/Area_A/GenRack/Lamp/FX_PointLight at (110.00, 3.00, 10.00): RGBA(0.000, 0.000, 0.000, 1.000), range 6, intensity 4, on", output);
         Assert.Contains($"  EmptyMarker at (100.00, 1.00, 0.00){Plain}\n    Terminal_Floor(Clone) at (100.00, 1.00, 0.00){Plain}: LG_ComputerTerminal TERMINAL_502", output);
         Assert.Contains($"  GenCopy at (0.00, 0.00, 6.00){Plain}: LG_PowerGenerator_Core", output);
+
+        // A shader name missing from the dictionary clears that material's shader; the rest is still placed.
+        var unknown = Run(Placed.Replace("\"ShaderName\": \"Red\"", "\"ShaderName\": \"Blue\""), "lobby", "build", "enter", "frames 1", "show prefabs");
+        Assert.Contains("MeshRenderer [no shader (null) _Glow=0 _Color=RGBA(1.000, 0.000, 0.000, 1.000), Custom/Glass (bundle)]", unknown);
+        Assert.Contains($"  GenCopy at (0.00, 0.00, 6.00){Plain}: LG_PowerGenerator_Core", unknown);
     }
 
     [Fact]
@@ -118,7 +124,7 @@ public class CustomPrefabsTests
         var first = Run(Placed, "lobby", "build", "show prefabs");
         var password = Regex.Match(first, @"terminal TERMINAL_100 \(Terminal\) in Reality/MainLayer/0: no password\n  log PASSWORD_501\.LOG: THE BACKUP PASSWORD IS (\w+)\n").Groups[1].Value;
 
-        Assert.Contains($"terminal TERMINAL_101 (Terminal) in Reality/MainLayer/1: no password\n  log PASSWORD_1_501.LOG: PART OF THE BACKUP PASSWORD IS {password[..2]}\n", first);
+        Assert.Contains($"terminal TERMINAL_101 (Terminal) in Reality/MainLayer/1: no password\n  log PASSWORD_1_501.LOG: PART OF THE BACKUP PASSWORD IS {password[..(password.Length / 2)]}\n", first);
         Assert.Matches(@"terminal TERMINAL_501 \(Kiosk\) in Reality/MainLayer/1: password locked, hints \[Ask zone 0\]\n  log PASSWORD_1_502\.LOG: PART OF THE BACKUP PASSWORD IS \w\n", first);
         Assert.Contains("terminal TERMINAL_502 (Terminal_Floor(Clone)) in Reality/MainLayer/1: password locked, hints [Read the kiosk]", first);
 

@@ -104,6 +104,12 @@ public class DoorJobsTests
         Assert.Matches("mastermind: event 1 stopped(.*\n)*.*DOWNLOAD FINISHED: DOOR TO</color><color=orange> ZONE_1</color><color=red> UNLOCKED(.*\n)*door 104: Lock_Intact(.*\n)*hud timer: hidden", right);
         // The stopped wave is gone at a reload, which goes on to the game's own.
         Assert.Contains("checkpoint reloaded at", After(output, "reload"));
+
+        // A client that solves the scan tracks no wave: the right code still stops the alarm and frees the door.
+        var client = Run("TerminalAlarms.json", Alarm, "terminal Reality/MainLayer/1 0 DOOR_OVERRIDE", "frames 2", "role client", "scan", "frames 2",
+            "terminal Reality/MainLayer/1 0 DOOR_VERIFY NEBULA", "frames 2");
+        Assert.DoesNotContain("mastermind: survival wave", client);
+        Assert.Matches("Stopping alarm!(.*\n)*door 104: Lock_Intact", After(client, "terminal Reality/MainLayer/1 0 DOOR_VERIFY NEBULA"));
     }
 
     const string RandomAlarms = """[{ "LevelID": 100, "internalEnabled": true, "PossibleRandomDoors": [{ "DoorIndex": 2, "PossibleChainedPuzzleIDs": [5, 7], "ChangeCheckpointChainedPuzzle": true, "CheckPointChainedPuzzles": [4] }] }]""";

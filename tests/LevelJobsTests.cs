@@ -180,6 +180,12 @@ public class LevelJobsTests
         Assert.Contains("chained puzzle 5 in Zone_1/Area_B at (200.00, 0.00, -2.00): idle, moving along (200.00, 0.00, -2.00) (205.00, 0.00, 0.00), 6 position(s), speed 3\n", output);
         Assert.Contains("chained puzzle 5 in Zone_0/Area_B at (100.00, 0.00, -2.00): idle, moving along (100.00, 0.00, -2.00), 1 position(s), speed 1\n", unmatched.Value);
         Assert.Contains("chained puzzle 3 in Zone_0/Area_A at (1.00, 0.00, 2.00): idle\n", output);
+
+        // A moving scan set up after the last entry has none and is left as it is.
+        var oneEntry = Build(("MovableScanPositions.json", """
+            [{ "LevelID": 100, "internalEnabled": true, "ScansInformation": [ { "ChainedPuzzleID": 5, "ScanPositionsUpdated": [ { "x": 110, "y": 0, "z": 0 } ] } ] }]
+            """));
+        Assert.DoesNotContain("[Error:Unity]", oneEntry);
     }
 
     [Fact]

@@ -64,6 +64,13 @@ public class ObjectiveJobsTests
 
         var fail = Run("TimedExpedition.json", Timer.Replace("61.05", "0.03").Replace("true, \"Wa", "false, \"Wa"), "frames 3", "show lobby");
         Assert.Matches(@"game state: InLevel -> AfterLevel\nsent TimedExpeditionFail \{\}", fail);
+
+        // Disabled after the layer's objective: the timer runs from the start and stops for good once the layer is solved.
+        var stop = Run("TimedExpedition.json", Timer.Replace("EnableTimerAfterWardenObjectiveCompletion", "DisableAfterObjectiveCompletion"),
+            "frames 1", "state SecondaryLayer WardenObjectiveItemSolved", "frames 2", "show hud");
+        Assert.Contains("sent TimedExpeditionSync {\"TimerActive\":true,\"Time\":61.03", stop);
+        Assert.Matches(@"> frames 2\n(sent TimedExpeditionSync \{""TimerActive"":false,.*\n){2}ran", stop);
+        Assert.DoesNotContain("hud text TitleText(Clone)", stop[stop.IndexOf("> show hud")..]);
     }
 
     [Fact]

@@ -132,6 +132,7 @@ public class PlayerJobsTests
         Assert.Contains("sent Booster_Sync {\"CharacterIndex\":0,\"BoosterEffectModifierInt\":1,\"BoosterEffectAmount\":1.5}", output);
         Assert.Contains("player data: health 40, walkMoveSpeed 3, AmmoStandardMaxCap 300", output);
         Assert.Contains("Stand, health 40/40", output);
+        Assert.Matches(@"player Bob \(slot 1\)[^\n]*health 25/25", output);
         Assert.Contains("backpack ammo: standard 20/300", output);
         var synced = After(output, "> show player", "> lobby")[1..];
         Assert.Matches(@"local\)[^\n]*\n  modifiers: Damage 1.5\n", After(synced, "> show player"));

@@ -47,6 +47,8 @@ public class TerminalJobsTests
         var other = Run("TerminalPortalCommand.json", Portal(101, 0), $"{Zone0} 1 PORTAL_START", "frames 2");
         Assert.Contains("'PORTAL_START' is not a valid command", other);
         Assert.DoesNotContain("PORTAL MAINTENANCE", other);
+
+        Assert.Contains("Portal_105 is being setup", Run("TerminalPortalCommand.json", "[]"));
     }
 
     const string LightsOn = """

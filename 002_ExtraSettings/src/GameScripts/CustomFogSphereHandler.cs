@@ -44,12 +44,12 @@ public class CustomFogSphereHandler : MonoBehaviour
     }
     /// <summary>
     /// The sphere is unregistered, the allocator released and the sound recycled when this object
-    /// is destroyed.
+    /// is destroyed; the first two exist only once the level has been entered.
     /// </summary>
     public void OnDestroy()
     {
-        EffectVolumeManager.UnregisterVolume(Sphere);
-        FogSphereAllocator.Deallocate();
+        if (Sphere != null) EffectVolumeManager.UnregisterVolume(Sphere);
+        FogSphereAllocator?.Deallocate();
         m_sound.Recycle();
     }
     public void Update()

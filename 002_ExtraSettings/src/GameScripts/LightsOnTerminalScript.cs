@@ -537,9 +537,9 @@ public class LightsOnTerminalScript : MonoBehaviour
             {
                 for (int u = 0; u < ConnectedData.ZonesAffected.Count; u++)
                 {
-                    // The return value is not checked, so a zone missing from the config would
-                    // leave zoneToAffect unusable.
-                    Builder.CurrentFloor.TryGetZoneByLocalIndex(ConnectedData.ZonesAffected[u].ZoneDimension, ConnectedData.ZonesAffected[u].ZoneLayer, ConnectedData.ZonesAffected[u].ZoneIndex, out LG_Zone zoneToAffect);
+                    // An affected zone that is not on this floor is skipped.
+                    if (!Builder.CurrentFloor.TryGetZoneByLocalIndex(ConnectedData.ZonesAffected[u].ZoneDimension, ConnectedData.ZonesAffected[u].ZoneLayer, ConnectedData.ZonesAffected[u].ZoneIndex, out LG_Zone zoneToAffect))
+                        continue;
                     if (zoneToAffect.m_sourceGate != null)
                     {
                         // Blocks passage through the zone's entry gate and clears its opened flag.
@@ -555,7 +555,7 @@ public class LightsOnTerminalScript : MonoBehaviour
                                 for (var j = 0; j < courseNode.m_enemiesInNode.Count; j++)
                                 {
                                     if (courseNode.m_enemiesInNode[j].Locomotion.CurrentStateEnum !=
-                                        ES_StateEnum.Hibernate || (courseNode.m_enemiesInNode[j].Locomotion
+                                        ES_StateEnum.Hibernate && (courseNode.m_enemiesInNode[j].Locomotion
                                             .CurrentStateEnum != ES_StateEnum.PathMove))
                                     {
                                         courseNode.m_enemiesInNode[j].m_replicator.Despawn();

@@ -24,10 +24,10 @@ public class MovingPlatformScript : MonoBehaviour
 
     public void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == LayerManager.LAYER_PLAYER_MOVER || other.gameObject.layer == LayerManager.LAYER_PLAYER_SYNCED || other.gameObject.layer == LayerManager.MASK_AGENT)
+        // Only the local player's own collider counts: the platform moves no one else.
+        if ((other.gameObject.layer == LayerManager.LAYER_PLAYER_MOVER || other.gameObject.layer == LayerManager.LAYER_PLAYER_SYNCED || (LayerManager.MASK_AGENT & 1 << other.gameObject.layer) != 0) && other.GetComponentInParent<PlayerAgent>() == PlayerManager.GetLocalPlayerAgent())
         {
             IsPlayerOnPlatform = true;
-            // Always takes the local player, whichever player's collider entered.
             m_Player = PlayerManager.GetLocalPlayerAgent();
             m_characterController = m_Player.gameObject.GetComponent<PlayerCharacterController>().m_characterController;
         }
@@ -35,7 +35,7 @@ public class MovingPlatformScript : MonoBehaviour
 
     public void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.layer == LayerManager.LAYER_PLAYER_MOVER || other.gameObject.layer == LayerManager.LAYER_PLAYER_SYNCED || other.gameObject.layer == LayerManager.MASK_AGENT)
+        if ((other.gameObject.layer == LayerManager.LAYER_PLAYER_MOVER || other.gameObject.layer == LayerManager.LAYER_PLAYER_SYNCED || (LayerManager.MASK_AGENT & 1 << other.gameObject.layer) != 0) && other.GetComponentInParent<PlayerAgent>() == PlayerManager.GetLocalPlayerAgent())
         {
             IsPlayerOnPlatform = false;
         }
@@ -44,9 +44,8 @@ public class MovingPlatformScript : MonoBehaviour
     public void Update()
     {
         NewPos = transform.position;
-        // Divided by fixedDeltaTime although it runs in Update; Move takes a displacement, so the
-        // frame step is scaled by 1/fixedDeltaTime (0.1 m with 0.02 s gives 5).
-        ObjVelocity = (NewPos - PrevPos) / Time.fixedDeltaTime;
+        // Move takes a displacement, so the player gets the platform's own step this frame.
+        ObjVelocity = NewPos - PrevPos;
         PrevPos = NewPos;
 
         if (IsPlayerOnPlatform)

@@ -169,8 +169,8 @@ public class PlayerAgentBoosterEffectHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears modifiers once when the state becomes AfterLevel or Lobby. In any other state the
-    /// flag is re-armed, so the next visit to those states clears again.
+    /// Clears modifiers once when the state becomes AfterLevel or Lobby. Only another state re-arms
+    /// the flag, so the next visit to those states clears again.
     /// </summary>
     public void Update()
     {
@@ -186,7 +186,8 @@ public class PlayerAgentBoosterEffectHandler : MonoBehaviour
             CanClearBoosters = false;
             return;
         }
-        else {
+        else if (GameStateManager.CurrentStateName != eGameStateName.AfterLevel
+            && GameStateManager.CurrentStateName != eGameStateName.Lobby) {
             CanClearBoosters = true;
         }
     }

@@ -73,7 +73,7 @@ public class PlayerTemperatureManager : MonoBehaviour
     /// </summary>
     public void OnDestroy()
     {
-        Destroy(TemperatureText);
+        if (TemperatureText != null) Destroy(TemperatureText.gameObject);
         ExtraSettings.PluginInfo.PluginSetup.logSource.LogError("Player Temperature Manager OnDestroy() called");
     }
 

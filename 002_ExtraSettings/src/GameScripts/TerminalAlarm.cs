@@ -295,8 +295,9 @@ namespace ExtraSettings.GameScripts
                         // running until the 3-second "Shutting off alarm" line has printed.
                         ConnectedTerminal.m_command.OnEndOfQueue += (Action)delegate ()
                         {
-                            Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent);
-                            var SurvivalWave = mMEvent.TryCast<SurvivalWave>();
+                            // A wave that is gone, or one this machine never tracked (ID 0 off
+                            // the master), is not found.
+                            var SurvivalWave = Mastermind.Current.TryGetEvent(SurvivalWaveEventID, out var mMEvent) ? mMEvent.TryCast<SurvivalWave>() : null;
                             if (SurvivalWave != null) SurvivalWave.StopEvent();
                             PluginSetup.logSource.LogDebug("Stopping alarm!");
                         };

@@ -54,7 +54,7 @@ namespace ExtraSettings.GameScripts
 
         public void OnDestroy()
         {
-            Destroy(TimerText);
+            Destroy(TimerText.gameObject);
             Destroy(this);
             PluginSetup.logSource.LogError("Calling OnDestroy for TimedExpeditionManager!");
         }
@@ -113,6 +113,7 @@ namespace ExtraSettings.GameScripts
                         TimerText.gameObject.SetActive(false);
                         sendPacket.TimerActive = false;
                         TimerStarted = false;
+                        NetworkAPI.InvokeEvent("TimedExpeditionSync", sendPacket, GameStateManager_Update_Postfix.PlayersInLobby, SNet_ChannelType.GameNonCritical);
                     }
 
                 }
@@ -140,21 +141,22 @@ namespace ExtraSettings.GameScripts
                         hasReset = false;
                     }
 
-                    // Stops the timer whenever the start layer is Main, Secondary or Third,
-                    // whether or not that objective is done.
+                    // Stops and hides the timer once the start layer's objective is done.
                     if (TimerSettings.DisableAfterObjectiveCompletion)
                     {
                         switch (TimerSettings.WardenObjectiveTimerStart)
                         {
-                            case LG_LayerType.MainLayer:
-                            case LG_LayerType.SecondaryLayer:
-                            case LG_LayerType.ThirdLayer:
+                            case LG_LayerType.MainLayer when WardenObjectiveManager.CurrentState.main_status == eWardenObjectiveStatus.WardenObjectiveItemSolved:
+                            case LG_LayerType.SecondaryLayer when WardenObjectiveManager.CurrentState.second_status == eWardenObjectiveStatus.WardenObjectiveItemSolved:
+                            case LG_LayerType.ThirdLayer when WardenObjectiveManager.CurrentState.third_status == eWardenObjectiveStatus.WardenObjectiveItemSolved:
+                                TimerText.gameObject.SetActive(false);
                                 TimerStarted = false;
                                 sendPacket.TimerActive = false;
                                 break;
                         }
                     }
-                    // With this setting off, the timer runs from the moment the level is entered.
+                    // With this setting off, the timer starts when the level is entered, before the
+                    // countdown has begun; once stopped above or by a reload, it stays stopped.
                     if(TimerSettings.EnableTimerAfterWardenObjectiveCompletion)
                     {
                         switch (TimerSettings.WardenObjectiveTimerStart)
@@ -188,7 +190,7 @@ namespace ExtraSettings.GameScripts
                             break;
                         }
                     }
-                    else
+                    else if (TimeUntilFailure == TimerSettings.TimeUntilFailure)
                     {
                         TimerStarted = true;
                         sendPacket.TimerActive = true;

@@ -98,19 +98,18 @@ namespace ExtraSettings.Patches
                                     UntranslatedText = "THE BACKUP PASSWORD IS " + password.ToUpper(),
                                 }}, true);
                                 break;
-                            // FirstHalf and SecondHalf each reveal two characters, indexes 0 to 1
-                            // and 2 to 3. For a code word such as "abcdef", they show "AB" and
-                            // "CD". They do not split the word at its actual midpoint.
+                            // FirstHalf and SecondHalf split the word at its midpoint. For a code
+                            // word such as "abcdef", they show "ABC" and "DEF".
                             case ExtraSettings.ConfigFiles.PasswordParts.FirstHalf:
                                 zone.TerminalsSpawnedInZone[z.TerminalIndex].AddLocalLog(new TerminalLogFileData() { FileName = "PASSWORD_1_" + ExtraSetting.Managers.SyncingManager.TerminalsNeedingPasswords[t].Terminal.m_serialNumber + ".LOG", FileContent = new()
                                 {
-                                    UntranslatedText = "PART OF THE BACKUP PASSWORD IS " + password[0].ToString().ToUpper() + password[1].ToString().ToUpper(),
+                                    UntranslatedText = "PART OF THE BACKUP PASSWORD IS " + password[..(password.Length / 2)].ToUpper(),
                                 }}, true);
                                 break;
                             case ExtraSettings.ConfigFiles.PasswordParts.SecondHalf:
                                 zone.TerminalsSpawnedInZone[z.TerminalIndex].AddLocalLog(new TerminalLogFileData() { FileName = "PASSWORD_2_" + ExtraSetting.Managers.SyncingManager.TerminalsNeedingPasswords[t].Terminal.m_serialNumber + ".LOG", FileContent = new()
                                 {
-                                    UntranslatedText = "PART OF THE BACKUP PASSWORD IS " + password[2].ToString().ToUpper() + password[3].ToString().ToUpper(),
+                                    UntranslatedText = "PART OF THE BACKUP PASSWORD IS " + password[(password.Length / 2)..].ToUpper(),
                                 }}, true);
                                 break;
                             // FirstHalf and FirstChar both use the PASSWORD_1_ name, and

@@ -28,10 +28,10 @@ namespace ExtraSettings.Patches
                 // and area.
                 for (int i = 0; i < ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos.Count; i++)
                 {
-                    // The result of TryGetZoneByLocalIndex is not checked, so an entry naming a
-                    // missing zone leaves newReactorZone unset.
-                    Builder.CurrentFloor.TryGetZoneByLocalIndex(PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorDimension,
-                             PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorLayer, PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorZone, out var newReactorZone);
+                    // An entry naming a zone that is not on this floor is skipped.
+                    if (!Builder.CurrentFloor.TryGetZoneByLocalIndex(PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorDimension,
+                             PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorLayer, PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].NewReactorZone, out var newReactorZone))
+                        continue;
                     // Both components go on the same area object, and the terminal item's spawn
                     // node is that area's course node.
                     LG_WardenObjective_Reactor LG_WardenObjective_Reactor = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].gameObject.AddComponent<LG_WardenObjective_Reactor>();

@@ -32,9 +32,9 @@ namespace ExtraSettings.Patches
     {
         /// <summary>
         /// Runs before the sample objective sets up its function object. For every object carrying
-        /// DummyScript that also has an LG_HSU, the objective's unit is replaced with that one and
-        /// the setup component and object passed in are cleared. When several marked units exist,
-        /// the last one found wins.
+        /// DummyScript that also has an LG_HSU, the objective's unit is replaced with that one, the
+        /// object passed in is destroyed and it and the setup component are cleared. When several
+        /// marked units exist, the last one found wins.
         /// </summary>
         [HarmonyPatch(typeof(WO_HSUFindTakeSample), nameof(WO_HSUFindTakeSample.OnSetupFunctionGO))]
         [HarmonyPrefix]
@@ -50,8 +50,8 @@ namespace ExtraSettings.Patches
                     {
                         __instance.m_hsu = obj.GetComponent<LG_HSU>();
                         setupComponent = null;
-                        GO = null;
                         UnityEngine.Object.Destroy(GO);
+                        GO = null;
                         PluginInfo.PluginSetup.logSource.LogDebug("Attempting to stop an HSU spawn");
                     }
                 }
@@ -182,8 +182,9 @@ namespace ExtraSettings.Patches
                                 for(int b = 0; b < PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].OverridedShaderInfo.Count; b++)
                                 {
                                     Shader shad;
-                                    // A name missing from the dictionary leaves shad null, and the
-                                    // assignment below then clears that material's shader.
+                                    // A name missing from the dictionary leaves shad null: the
+                                    // assignment below then clears that material's shader, and the
+                                    // log line names no shader.
                                     PluginInfo.StartGame_Awake_Postfix.ShaderDictionary.TryGetValue(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].OverridedShaderInfo[b].ShaderName, out shad);
                                     if (PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].OverridedShaderInfo[b].UsingMeshRenderer == true)
                                     {
@@ -228,7 +229,7 @@ namespace ExtraSettings.Patches
                                             }
                                         }
                                     }
-                                    PluginInfo.PluginSetup.logSource.LogDebug("Overriding shader with name: " + shad.name + " To Child: " + PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].OverridedShaderInfo[b].ChildPath + " Attached to CreatedPrefab: " + FinalObj.name);
+                                    PluginInfo.PluginSetup.logSource.LogDebug("Overriding shader with name: " + shad?.name + " To Child: " + PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].OverridedShaderInfo[b].ChildPath + " Attached to CreatedPrefab: " + FinalObj.name);
                                 }
                             }
                         }

@@ -346,9 +346,10 @@ namespace ExtraSettings.Patches
             iChainedPuzzleMovable movable = gameObject.GetComponent<iChainedPuzzleMovable>();
             if (Builder_Build_Postfix.MovableScansActive)
             {
-                // Only the entry at the running index is compared with this puzzle. A puzzle that
-                // does not match still advances the index below.
-                if (CustomMovableScanPositions.ChainedPuzzleInfo[Builder_Build_Postfix.MovableScanIndexStatic].ScansInformation[ScanCreationIndex].ChainedPuzzleID == __instance.Data.persistentID)
+                // Only the entry at the running index is compared with this puzzle, and a puzzle
+                // past the last entry has none. A puzzle that does not match still advances the
+                // index below.
+                if (ScanCreationIndex < CustomMovableScanPositions.ChainedPuzzleInfo[Builder_Build_Postfix.MovableScanIndexStatic].ScansInformation.Count && CustomMovableScanPositions.ChainedPuzzleInfo[Builder_Build_Postfix.MovableScanIndexStatic].ScansInformation[ScanCreationIndex].ChainedPuzzleID == __instance.Data.persistentID)
                 {
                     if (CustomMovableScanPositions.ChainedPuzzleInfo[Builder_Build_Postfix.MovableScanIndexStatic].ScansInformation[ScanCreationIndex].OverrideScanPositions == true && movable.ScanPositions.Count > 0)
                     {
@@ -369,7 +370,7 @@ namespace ExtraSettings.Patches
                 }
                 // ScanCreationIndex counts SetupMovement calls in order, so the entries in
                 // ScansInformation have to be listed in the same order the puzzles are set up. The
-                // index stops at Count, and line 312 indexes with that same value.
+                // index stops at Count, which the check above reads as no entry.
                 if (ScanCreationIndex < CustomMovableScanPositions.ChainedPuzzleInfo[Builder_Build_Postfix.MovableScanIndexStatic].ScansInformation.Count)
                 {
                     ScanCreationIndex++;
@@ -440,10 +441,9 @@ namespace ExtraSettings.Patches
             {
                 if (CustomExtractionSetup.ExtractionPoints[i].internalEnabled && CustomExtractionSetup.ExtractionPoints[i].LevelID == RundownManager.ActiveExpedition.LevelLayoutData)
                 {
-                    // The return value of TryGetZoneByLocalIndex is ignored, so a config pointing
-                    // at a zone that does not exist leaves zone unset, and the next line fails on
-                    // it.
-                    LevelGeneration.Builder.CurrentFloor.TryGetZoneByLocalIndex(CustomExtractionSetup.ExtractionPoints[i].DimensionIndex, CustomExtractionSetup.ExtractionPoints[i].Layer, CustomExtractionSetup.ExtractionPoints[i].Zone, out var zone);
+                    // An entry pointing at a zone that does not exist is skipped.
+                    if (!LevelGeneration.Builder.CurrentFloor.TryGetZoneByLocalIndex(CustomExtractionSetup.ExtractionPoints[i].DimensionIndex, CustomExtractionSetup.ExtractionPoints[i].Layer, CustomExtractionSetup.ExtractionPoints[i].Zone, out var zone))
+                        continue;
                     var NewExtractionScan = ChainedPuzzleManager.CreatePuzzleInstance(CustomExtractionSetup.ExtractionPoints[i].ChainedPuzzleID, zone.m_areas[CustomExtractionSetup.ExtractionPoints[i].AreaIndex], CustomExtractionSetup.ExtractionPoints[i].SpawnPointLocation, zone.m_areas[CustomExtractionSetup.ExtractionPoints[i].AreaIndex].gameObject.transform);
                     // This keeps the original extraction puzzle's scan-changed callback on the
                     // replacement. When several entries match the level, each one replaces the

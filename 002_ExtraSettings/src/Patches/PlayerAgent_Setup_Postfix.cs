@@ -9,15 +9,16 @@ namespace ExtraSettings.Patches
     public static class PlayerAgent_Setup_Postfix
     {
         /// <summary>
-        /// Applies the configured character stats from the slot of the local player, whatever agent
-        /// is being set up.
+        /// Applies the configured character stats of the local player's slot to the local player's
+        /// agent. The player data and the backpack written here are the local player's, so another
+        /// player's agent is left to that player's own game.
         /// </summary>
         public static void Postfix(PlayerAgent __instance)
         {
 
             // CharacterInfos must have an entry for every player slot index, or this lookup
             // throws.
-            if(SpecializedCharactersConfigSetup.CharacterInfos[PlayerManager.GetLocalPlayerSlotIndex()].internalEnabled)
+            if(__instance.IsLocallyOwned && SpecializedCharactersConfigSetup.CharacterInfos[PlayerManager.GetLocalPlayerSlotIndex()].internalEnabled)
             {
                 var Info = SpecializedCharactersConfigSetup.CharacterInfos[PlayerManager.GetLocalPlayerSlotIndex()];
 

@@ -274,8 +274,8 @@ namespace ReactorLightsOff.Patches
                 // frame.
                 if (PlayersInLobby.Count > 0)
                 {
-                    PlayersInLobby.Clear();
                     ExtraSettings.PluginInfo.PluginSetup.logSource.LogDebug($"Removing players | Count: {PlayersInLobby.Count}");
+                    PlayersInLobby.Clear();
                 }
 
                 LG_SecurityDoor_Locks_SetupForChainedPuzzle_Postfix.HackDoorOpenActive = false;

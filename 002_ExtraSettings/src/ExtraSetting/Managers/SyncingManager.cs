@@ -288,7 +288,7 @@ namespace ExtraSetting.Managers
 
         public static void UnlockDoor(LG_SecurityDoor DoorToUnlock)
         {
-            if (DoorToUnlock.LastStatus != eDoorStatus.Unlocked || DoorToUnlock.LastStatus != eDoorStatus.Open)
+            if (DoorToUnlock.LastStatus != eDoorStatus.Unlocked && DoorToUnlock.LastStatus != eDoorStatus.Open)
             {
                 DoorToUnlock.m_sync.AttemptDoorInteraction(eDoorInteractionType.Unlock);
             }

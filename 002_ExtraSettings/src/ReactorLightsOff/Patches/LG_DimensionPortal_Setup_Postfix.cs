@@ -28,9 +28,9 @@ namespace ReactorLightsOff.Patches
             }
 
             // If no entry matches, the index keeps its previous value. CanAddTerminal also stays
-            // at its previous value until the lobby reset clears it, which is what stops the loop
-            // body.
-            for (int i = 0; i < ExtraSettings.PluginInfo.TerminalPortalCommandConfigSetup.PortalInfo[TerminalPortalIndexStatic].PortalInfo.Count; i++)
+            // at its previous value until the lobby reset clears it, and it is checked before the
+            // list is indexed, so an empty config list is never read.
+            for (int i = 0; CanAddTerminal && i < ExtraSettings.PluginInfo.TerminalPortalCommandConfigSetup.PortalInfo[TerminalPortalIndexStatic].PortalInfo.Count; i++)
             {
                 // All three must match: the zone local index, the layer type and the dimension
                 // index of the portal's spawn node.
