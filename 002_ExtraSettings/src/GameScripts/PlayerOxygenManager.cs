@@ -74,8 +74,8 @@ public class PlayerOxygenManager : MonoBehaviour
     public void OnRevive()
     {
         m_playerAgent.FPSCamera.HUDGlassShatter.SetGlassShatterProgression(0.0f);
-        int num1 = (int)CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, 0.0f);
-        int num2 = (int)CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, 0.0f);
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, 0.0f);
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, 0.0f);
 
         m_OxygenActive = true;
         m_currentOxygenLevels = 0.15f;
@@ -93,8 +93,8 @@ public class PlayerOxygenManager : MonoBehaviour
         PlayerDialogManager.WantToStartDialogForced(104U, m_playerAgent);
         // The RTPC values come from the shatter progression scaled to 0 to 100, so 0.2 gives 20.
         float num1 = m_playerAgent.FPSCamera.HUDGlassShatter.ShatterProgression * 100f;
-        int num2 = (int)CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, num1);
-        int num3 = (int)CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, num1);
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, num1);
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, num1);
         yield return new WaitForSeconds(0.5f);
         m_playerAgent.FPSCamera.HUDGlassShatter.SetGlassShatterProgression(0.4f);
         m_playerAgent.Sound.Post(AK.EVENTS.VISOR_CRACK, true);

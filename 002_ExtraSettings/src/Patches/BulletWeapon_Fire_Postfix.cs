@@ -46,12 +46,12 @@ namespace ExtraSettings.Patches;
                             {
                                 // The sentry spawns glue at its own transform position, aimed
                                 // along MuzzleAlign.forward; that direction is not normalized.
-                                ProjectileManager.WantToFireGlue(__instance.m_core.Owner, __instance.transform.position, __instance.MuzzleAlign.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                                ProjectileManager.WantToFireGlue(__instance.m_core.Owner, __instance.transform.position, __instance.MuzzleAlign.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                             }
                         }
                         else
                         {
-                            ProjectileManager.WantToFireGlue(__instance.m_core.Owner, __instance.transform.position, __instance.MuzzleAlign.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                            ProjectileManager.WantToFireGlue(__instance.m_core.Owner, __instance.transform.position, __instance.MuzzleAlign.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                         }
                     }
                 }
@@ -87,12 +87,12 @@ namespace ExtraSettings.Patches;
                                 // Unlike the item throw above, the glue direction here uses
                                 // transform.forward and not MuzzleAlign, so the foam can leave at
                                 // a different angle from the thrown item.
-                                ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                                ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                             }
                         }
                         else
                         {
-                            ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                            ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                         }
                     }
                 }
@@ -132,12 +132,12 @@ namespace ExtraSettings.Patches;
                                 {
                                     // Three pellets give three glue requests per shot, each with
                                     // the same start point and velocity.
-                                    ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                                    ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                                 }
                             }
                             else
                             {
-                                ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * (float)CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
+                                ProjectileManager.WantToFireGlue(__instance.Owner, __instance.transform.position, __instance.transform.forward * CustomGearConfigSetup.GearInfos[i].ForceApplied, -1f, true);
                             }
                         }
                     }

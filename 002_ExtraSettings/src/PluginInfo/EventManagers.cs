@@ -247,7 +247,7 @@ namespace ExtraSettings.PluginInfo
             if (orig != null)
             {
                 
-                return ((Il2CppSystem.Delegate)Il2CppSystem.Delegate.Combine(orig, DelegateSupport.ConvertDelegate<T1>(newDelegate))).TryCast<T1>();
+                return Il2CppSystem.Delegate.Combine(orig, DelegateSupport.ConvertDelegate<T1>(newDelegate)).TryCast<T1>();
             }
             return DelegateSupport.ConvertDelegate<T1>(newDelegate);
         }

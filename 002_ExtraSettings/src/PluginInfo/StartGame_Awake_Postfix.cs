@@ -522,9 +522,9 @@ namespace ExtraSettings.PluginInfo
         private static SecurityTokenManager FindSecurityTokenManager(PublicStructClass.SecurityTokenStruct packet)
         {
             LG_Zone zone;
-            // CurrentFloor is null before a level is built. The layer goes through byte and then
-            // int before the enum cast, so only its low byte counts.
-            if (Builder.CurrentFloor == null || !Builder.CurrentFloor.TryGetZoneByLocalIndex((eDimensionIndex)((int)packet.DoorDimensionIndex), (LG_LayerType)((int)((byte)packet.DoorLayer)), (eLocalZoneIndex)packet.DoorZoneIndex, out zone) || zone == null)
+            // CurrentFloor is null before a level is built. The layer goes through byte before the
+            // enum cast, so only its low byte counts.
+            if (Builder.CurrentFloor == null || !Builder.CurrentFloor.TryGetZoneByLocalIndex((eDimensionIndex)packet.DoorDimensionIndex, (LG_LayerType)(byte)packet.DoorLayer, (eLocalZoneIndex)packet.DoorZoneIndex, out zone) || zone == null)
                 return null;
             if (zone.m_sourceGate == null || zone.m_sourceGate.SpawnedDoor == null)
                 return null;

@@ -181,7 +181,7 @@ namespace ExtraSetting.Managers
             {
                 // The modifier id arrives as an int and is cast back to AgentModifier. Sender and
                 // receiver must use the same enum values.
-                AgentModifierManager.AddModifierValue((Agent)PlayerManager.PlayerAgentsInLevel[CharacterIndex], (AgentModifier)BoosterEffectModifier, amount);
+                AgentModifierManager.AddModifierValue(PlayerManager.PlayerAgentsInLevel[CharacterIndex], (AgentModifier)BoosterEffectModifier, amount);
                 PluginSetup.logSource.LogDebug($"Syncing Booster Effect with player agent: {PlayerManager.PlayerAgentsInLevel[CharacterIndex].PlayerName} || With effect: {(AgentModifier)BoosterEffectModifier} || Amount: {amount} || Relative Percentage {AgentModifierManager.DecimalPercantageToTraitPercentage(amount)} ");
             }
         }
