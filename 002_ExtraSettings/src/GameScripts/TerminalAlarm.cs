@@ -281,8 +281,7 @@ namespace ExtraSettings.GameScripts
         /// </summary>
         public void DoorInfoVerify(string param1)
         {
-            bool flag = param1 == OverrideCode;
-            if (flag)
+            if (param1 == OverrideCode)
             {
                 // CanStopWave is cleared on both paths, so the stop attempt happens only on the
                 // first correct entry.

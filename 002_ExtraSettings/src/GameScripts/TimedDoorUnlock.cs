@@ -157,13 +157,10 @@ namespace ExtraSettings.GameScripts
                 FirstTimeCommand = false;
             }
 
-            // Each frame takes deltaTime off the shared field and the local copy. Example: 125.4 s
-            // shows as 2 min 5 s.
+            // Each frame takes deltaTime off the shared field and the local copy.
             if (TimerisActive && GameStateManager.CurrentStateName == eGameStateName.InLevel)
             {
                 float time = TimeUntilUnlock -= 1 * Time.deltaTime;
-                int minutes = (int)MathF.Floor(time / 60);
-                int seconds = (int)MathF.Floor(time - (minutes * 60));
                 GuiManager.PlayerLayer.m_objectiveTimer.UpdateTimerTitle("<color=white>TIME UNTIL THE DOOR IS REPAIRED:</color>");
                 GuiManager.PlayerLayer.m_objectiveTimer.UpdateTimerText(time, time, Color.yellow);
 

@@ -136,8 +136,7 @@ namespace ExtraSettings.Patches
                         // name.
                         if(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].SpawnEmptyGameobject == true)
                         {
-                            GameObject obj = new GameObject();
-                            FinalObj = obj;
+                            FinalObj = new GameObject();
                             PluginInfo.PluginSetup.logSource.LogDebug("Creating Empty GameObject!");
                         }
                         else
