@@ -118,7 +118,7 @@ public class GetBackToElevatorController : MonoBehaviour
     /// Any local player who is not seated takes 10000 fall damage. The state change waits 2.5
     /// seconds, so that damage lands before the mission ends.
     /// </summary>
-    public void CompleteExpedition(ulong x, DummyStruct Packet)
+    public void CompleteExpedition(ulong senderId, DummyStruct Packet)
     {
         if (!IsPlayerSeated) PlayerManager.GetLocalPlayerAgent().Damage.FallDamage(10000f);
 
@@ -135,7 +135,7 @@ public class GetBackToElevatorController : MonoBehaviour
     /// Only a false-to-true change is taken, so a late or repeated packet cannot stop a running
     /// countdown.
     /// </summary>
-    public void OnClientReceived(ulong x, ElevatorSync Packet)
+    public void OnClientReceived(ulong senderId, ElevatorSync Packet)
     {
         if (!ShowCountdown) ShowCountdown = Packet.TimerStarted;
     }
@@ -144,7 +144,7 @@ public class GetBackToElevatorController : MonoBehaviour
     /// The timer stays shown only while packets say it is active and the game is in level. Anything
     /// else hides it.
     /// </summary>
-    public void UpdateGUIClient(ulong x, TimeSync Packet)
+    public void UpdateGUIClient(ulong senderId, TimeSync Packet)
     {
         if (Packet.TimerActive && GameStateManager.CurrentStateName is eGameStateName.InLevel)
         {

@@ -69,7 +69,7 @@ namespace ExtraSettings.GameScripts
         }
 
         #region Failing Expedition
-        public void SynExpeditionFail(ulong x, PublicStructClass.DummyStruct Packet)
+        public void SynExpeditionFail(ulong senderId, PublicStructClass.DummyStruct Packet)
         {
             GameStateManager.ChangeState(eGameStateName.AfterLevel);
         }

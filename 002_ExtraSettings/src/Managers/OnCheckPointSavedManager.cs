@@ -43,7 +43,7 @@ public static class OnCheckPointSavedManager
     /// Called locally and as the handler for "Sync_CheckPoint_Save"; the sender id and the empty
     /// packet are not read.
     /// </summary>
-    public static void SyncCheckPointSaved(ulong x, PublicStructClass.DummyStruct Packet)
+    public static void SyncCheckPointSaved(ulong senderId, PublicStructClass.DummyStruct Packet)
     {
         // Temperature is only backed up when the level uses a temperature zone and a "TempManager"
         // object exists; otherwise the previous backup value stays.

@@ -29,7 +29,7 @@ public static class ResetManager
         GTFO.API.NetworkAPI.InvokeEvent("Sync_CheckPoint_Reload", new PublicStructClass.DummyStruct(), ReactorLightsOff.Patches.GameStateManager_Update_Postfix.PlayersInLobby, SNet_ChannelType.GameNonCritical);
     }
 
-    public static void SyncCheckPointReload(ulong x, PublicStructClass.DummyStruct Packet)
+    public static void SyncCheckPointReload(ulong senderId, PublicStructClass.DummyStruct Packet)
     {
         HasCheckpointBeenCalledGlobal = true;
         // Modded content is rebuilt before the counters are overwritten, so anything it resets is

@@ -405,7 +405,7 @@ namespace ExtraSettings.Patches
         /// puzzles from the packet, because the host already applied the change itself. The packet
         /// carries the door's dimension, layer and zone index, and the puzzle IDs to use.
         /// </summary>
-        public static void SyncDoorChange(ulong x, PublicStructClass.DoorChangeStruct Packet)
+        public static void SyncDoorChange(ulong senderId, PublicStructClass.DoorChangeStruct Packet)
         {
             if (!SNetwork.SNet.IsMaster)
             {

@@ -50,7 +50,7 @@ namespace ExtraSetting.Managers
 
         public static List<TerminalLatePaswords> TerminalsNeedingPasswords = new List<TerminalLatePaswords>();
 
-        public static void GetSyncedRandomNumber(ulong x, int MaxNumber)
+        public static void GetSyncedRandomNumber(ulong senderId, int MaxNumber)
         {
         }
         #region ElevatorSync
@@ -58,21 +58,21 @@ namespace ExtraSetting.Managers
         /// The elevator handlers forward straight to the current controller, so
         /// GetBackToElevatorController.Current must be set before any of these packets arrive.
         /// </summary>
-        public static void SyncElevator(ulong x, ElevatorSync Packet)
+        public static void SyncElevator(ulong senderId, ElevatorSync Packet)
         {
-            GetBackToElevatorController.Current.OnClientReceived(x, Packet);
+            GetBackToElevatorController.Current.OnClientReceived(senderId, Packet);
         }
-        public static void SyncElevatorComplete(ulong x, DummyStruct Packet)
+        public static void SyncElevatorComplete(ulong senderId, DummyStruct Packet)
         {
-            GetBackToElevatorController.Current.CompleteExpedition(x, Packet);
+            GetBackToElevatorController.Current.CompleteExpedition(senderId, Packet);
         }
-        public static void SynElevatorCountdownTimer(ulong x, TimeSync Packet)
+        public static void SynElevatorCountdownTimer(ulong senderId, TimeSync Packet)
         {
-            GetBackToElevatorController.Current.UpdateGUIClient(x, Packet);
+            GetBackToElevatorController.Current.UpdateGUIClient(senderId, Packet);
         }
         #endregion
 
-        public static void SpawnElevator(ulong x, DummyStruct Packet)
+        public static void SpawnElevator(ulong senderId, DummyStruct Packet)
         {
             // The controller is read from the cage before anything else, because its connected
             // data decides where the cage is placed.
@@ -302,7 +302,7 @@ namespace ExtraSetting.Managers
             }
         }
 
-        public static void IncreaseEnemyObjectiveCount(ulong x, EnemyCounterSync.EnemySync Packet)
+        public static void IncreaseEnemyObjectiveCount(ulong senderId, EnemyCounterSync.EnemySync Packet)
         {
             // The count is overwritten with the sender's pre-increase value before adding one, so
             // all peers agree even if one missed an earlier packet. For example, a packet carrying
@@ -361,7 +361,7 @@ namespace ExtraSetting.Managers
             PluginSetup.logSource.LogDebug($"SYNCINGMANAGER: IncreaseEnemyObjectiveCount: NumberKilled: {ES_Dead_CommonEnter_Postfix.NumberOfEnemiesKilled}");
         }
 
-        public static void IncreaseTerminalPowerZoneIndex(ulong x, LightsOnTerminalObjectiveStruct Packet)
+        public static void IncreaseTerminalPowerZoneIndex(ulong senderId, LightsOnTerminalObjectiveStruct Packet)
         {
             if (CustomLightsOnObjectiveConfigSetup.LightsOnInfo[Builder_BuildDone_Postfix.LightsOffStaticIndex].IsObjective)
             {
@@ -393,7 +393,7 @@ namespace ExtraSetting.Managers
             }
         }
         #region TerminalAlarmSync
-        public static void RandomTerminalSync(ulong x, RandomTerminalAlarmSync Packet)
+        public static void RandomTerminalSync(ulong senderId, RandomTerminalAlarmSync Packet)
         {
             // Looks up the three zones for the terminal, the verification terminal and the door
             // from the packet's indices.
@@ -404,7 +404,7 @@ namespace ExtraSetting.Managers
             PluginSetup.logSource.LogDebug("SYNCINGMANAGER: Syncing TerminalAlarm Selection");
         }
         #endregion
-        public static void SyncTerminalOutput(ulong x, OutputSyncStruct Packet)
+        public static void SyncTerminalOutput(ulong senderId, OutputSyncStruct Packet)
         {
             // The zone comes from network data, so its existence and its terminal list are checked
             // before use. A packet for an unknown zone is logged and dropped.
