@@ -304,9 +304,9 @@ public class LightsOnTerminalScript : MonoBehaviour
     /// Only an exact match with OverrideCode starts the verification puzzle; any other input only
     /// prints the failure lines.
     /// </summary>
-    public void TryVerifyRepair(string param1)
+    public void TryVerifyRepair(string enteredCode)
     {
-        if (param1 == OverrideCode)
+        if (enteredCode == OverrideCode)
         {
             ConnectedMainTerminal.m_command.AddOutput(TerminalLineType.ProgressWait, "Processing verification code", 2f);
             if (VerificationChainedPuzzle.Data.TriggerAlarmOnActivate)

@@ -92,9 +92,9 @@ public class PlayerOxygenManager : MonoBehaviour
         m_playerAgent.Sound.Post(AK.EVENTS.VISOR_CRACK, true);
         PlayerDialogManager.WantToStartDialogForced(104U, m_playerAgent);
         // The RTPC values come from the shatter progression scaled to 0 to 100, so 0.2 gives 20.
-        float num1 = m_playerAgent.FPSCamera.HUDGlassShatter.ShatterProgression * 100f;
-        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, num1);
-        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, num1);
+        float shatterPercent = m_playerAgent.FPSCamera.HUDGlassShatter.ShatterProgression * 100f;
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.VISOR_STRANGLE_SEQUENCE, shatterPercent);
+        CellSound.SetGlobalRTPCValue(AK.GAME_PARAMETERS.SOUND_EFFECT_MUFFLE, shatterPercent);
         yield return new WaitForSeconds(0.5f);
         m_playerAgent.FPSCamera.HUDGlassShatter.SetGlassShatterProgression(0.4f);
         m_playerAgent.Sound.Post(AK.EVENTS.VISOR_CRACK, true);

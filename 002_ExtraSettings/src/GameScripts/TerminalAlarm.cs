@@ -279,9 +279,9 @@ namespace ExtraSettings.GameScripts
         /// compare with OverrideCode. All output is queued, and the door or scan actions run in
         /// OnEndOfQueue handlers so they fire only after the text finishes printing.
         /// </summary>
-        public void DoorInfoVerify(string param1)
+        public void DoorInfoVerify(string enteredCode)
         {
-            if (param1 == OverrideCode)
+            if (enteredCode == OverrideCode)
             {
                 // CanStopWave is cleared on both paths, so the stop attempt happens only on the
                 // first correct entry.

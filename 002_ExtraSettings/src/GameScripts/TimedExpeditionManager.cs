@@ -77,9 +77,9 @@ namespace ExtraSettings.GameScripts
         /// <summary>
         /// Minutes and seconds are printed with two digits, for example 3 and 7 show as "03:07".
         /// </summary>
-        public void UpdateGUI(int num2, int num3)
+        public void UpdateGUI(int minutes, int seconds)
         {
-            TimerText.SetText(TimerSettings.TimerMessage + ": \n<color=orange>" + num2.ToString("D2") + ":" + num3.ToString("D2") + "</color>");
+            TimerText.SetText(TimerSettings.TimerMessage + ": \n<color=orange>" + minutes.ToString("D2") + ":" + seconds.ToString("D2") + "</color>");
         }
 
         public void UpdateClient(PublicStructClass.TimeSync Packet)
