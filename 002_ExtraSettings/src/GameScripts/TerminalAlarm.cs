@@ -46,7 +46,7 @@ namespace ExtraSettings.GameScripts
     public class TerminalAlarm : MonoBehaviour
     {
         public LG_SecurityDoor ConnectedDoor;
-        public LG_Zone NodeAZone;
+        public LG_Zone TargetZone;
         public LG_ComputerTerminal ConnectedTerminal;
         public LG_ComputerTerminal ConnectedCodeTerminal;
         public TERM_Command SpecialCommandSlot;
@@ -95,7 +95,7 @@ namespace ExtraSettings.GameScripts
             VerificationCodeNeeded = data.needVerificationCode;
             SpawnWavesWhileGettingCode = data.SpawnSurvivalWaveDuringCodePhase;
             // The zone the door leads to is node A of its portal, or node B when SwapNode is set.
-            NodeAZone = data.SwapNode ? door.Gate.CoursePortal.m_nodeB.m_zone : door.Gate.CoursePortal.m_nodeA.m_zone;
+            TargetZone = data.SwapNode ? door.Gate.CoursePortal.m_nodeB.m_zone : door.Gate.CoursePortal.m_nodeA.m_zone;
             isFirstTime = true;
             CanSpawnWave = true;
             CanStopWave = true;

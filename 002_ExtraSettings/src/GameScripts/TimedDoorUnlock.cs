@@ -35,7 +35,7 @@ namespace ExtraSettings.GameScripts
         public TERM_Command SelectedCommand;
         public bool isReset = false;
         public int TerminalIndexMain;
-        public LG_Zone NodeAZone;
+        public LG_Zone TargetZone;
 
         /// <summary>
         /// Ties the terminal to the door: adds the repair command and the scan whose completion
@@ -53,7 +53,7 @@ namespace ExtraSettings.GameScripts
             UsingUniqueFive = UseUniqueFive;
             // The zone named in the finish message is node A of the door's portal, or node B when
             // SwapNode is set.
-            NodeAZone = SwapNode ? Door.Gate.CoursePortal.m_nodeB.m_zone : Door.Gate.CoursePortal.m_nodeA.m_zone;
+            TargetZone = SwapNode ? Door.Gate.CoursePortal.m_nodeB.m_zone : Door.Gate.CoursePortal.m_nodeA.m_zone;
             SelectedCommand = UsingUniqueFive ? TERM_Command.UniqueCommand5 : TERM_Command.UniqueCommand4;
             // OnlyOnce: after a reload Update checks whether the command is already gone.
             Terminal.m_command.AddCommand(SelectedCommand, $"REPAIR_SECDOOR_{Door.m_serialNumber}", new LocalizedText { UntranslatedText = $"START THE REPAIR PROCEDURE FOR SECDOOR_{Door.m_serialNumber}" }, TERM_CommandRule.OnlyOnce);
@@ -201,12 +201,12 @@ namespace ExtraSettings.GameScripts
                     if (OpenDoorOnComplete)
                     {
                         SyncOpenDoor(ConnectedDoor);
-                        GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"REPAIR PROCEDURE FINISHED. DOOR TO </color><color=orange>ZONE_{NodeAZone.NavInfo.Number} OPENING</color>");
+                        GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"REPAIR PROCEDURE FINISHED. DOOR TO </color><color=orange>ZONE_{TargetZone.NavInfo.Number} OPENING</color>");
                     }
                     else if (!OpenDoorOnComplete)
                     {
                         SyncUnlockDoor(ConnectedDoor);
-                        GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"REPAIR PROCEDURE FINISHED. DOOR TO </color><color=orange>ZONE_{NodeAZone.NavInfo.Number} UNLOCKED</color>");
+                        GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"REPAIR PROCEDURE FINISHED. DOOR TO </color><color=orange>ZONE_{TargetZone.NavInfo.Number} UNLOCKED</color>");
                     }
 
                     

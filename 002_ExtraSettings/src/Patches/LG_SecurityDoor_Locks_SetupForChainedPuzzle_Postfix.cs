@@ -16,8 +16,8 @@ namespace ExtraSettings.Patches
     [HarmonyPatch(typeof(LG_SecurityDoor_Locks), nameof(LG_SecurityDoor_Locks.SetupForChainedPuzzle), typeof(ChainedPuzzleInstance))]
     public static class LG_SecurityDoor_Locks_SetupForChainedPuzzle_Postfix
     {
-        public static int HackDoorStaticIndex = 0;
-        public static int OpenDoorStaticIndex = 0;
+        public static int HackDoorSyncID = 0;
+        public static int OpenDoorSyncID = 0;
         public static bool HackDoorOpenActive = false;
 
         public static bool OpenDoorOnScanComplete = false;
@@ -50,7 +50,7 @@ namespace ExtraSettings.Patches
                     if (Config.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && Config.internalEnabled && Hack.ChainedPuzzleID == puzzle.Data.persistentID)
                     {
                         HackDoorOpenActive = true;
-                        HackDoorStaticIndex = __instance.m_door.m_sync.GetIntID();
+                        HackDoorSyncID = __instance.m_door.m_sync.GetIntID();
                         __instance.m_door.gameObject.AddComponent<HackSecurityDoorScript>().Setup(__instance, Hack.ChainedPuzzleID, Hack.SpawnEnemyWaveOnHackMiss, Hack.SurvivalWaveSettingsID, Hack.SurvivalWavePopulationSetting);
                     }
                 }
@@ -61,7 +61,7 @@ namespace ExtraSettings.Patches
                 {
                     if (Config.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && Config.internalEnabled && Open.ChainedPuzzleID == puzzle.Data.persistentID)
                     {
-                        OpenDoorStaticIndex = __instance.m_door.m_sync.GetIntID();
+                        OpenDoorSyncID = __instance.m_door.m_sync.GetIntID();
                         OpenDoorOnScanComplete = Open.OpenDoorOnScanComplete;
                         if (Open.IsWardenExpeditionExitScan)
                         {
@@ -75,7 +75,7 @@ namespace ExtraSettings.Patches
 
             // Doors matching neither stored sync id get their own SecurityTokenManager hooked on,
             // when they have one. Both ids default to 0, so a door whose id is 0 is skipped here.
-            if (HackDoorStaticIndex != __instance.m_door.m_sync.GetIntID() && OpenDoorStaticIndex != __instance.m_door.m_sync.GetIntID())
+            if (HackDoorSyncID != __instance.m_door.m_sync.GetIntID() && OpenDoorSyncID != __instance.m_door.m_sync.GetIntID())
             {
                 var Manager = __instance.m_door.gameObject.GetComponent<SecurityTokenManager>();
                 if (Manager != null)

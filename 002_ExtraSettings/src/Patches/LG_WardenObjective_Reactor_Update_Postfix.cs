@@ -36,10 +36,10 @@ namespace ExtraSettings.Patches
         public static LG_LightCollection ReactorLightCollection = null;
 
         /// <summary>
-        /// WaveNumberIndex is 1-based: wave 1 reads WaveInfo[0]. Passing 0 throws an out-of-range
+        /// WaveNumber is 1-based: wave 1 reads WaveInfo[0]. Passing 0 throws an out-of-range
         /// exception.
         /// </summary>
-        public static void UpdateTerminalCount(LG_WardenObjective_Reactor Reactor, int WaveNumberIndex)
+        public static void UpdateTerminalCount(LG_WardenObjective_Reactor Reactor, int WaveNumber)
         {
             var ReactorScriptComponent = Reactor.gameObject.GetComponent<ReactorScriptManager>();
 
@@ -47,12 +47,12 @@ namespace ExtraSettings.Patches
             // wave, so the host drives the reactor's progress.
             NumberOfTerminalsDone++;
             GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>TERMINAL SYNCED. TERMINALS SYNCED: </color><color=orange>{NumberOfTerminalsDone}" +
-                $" / {ReactorScriptComponent.CurrentData.WaveInfo[WaveNumberIndex - 1].AmountOfUplinkConnectionsNeeded}" +
+                $" / {ReactorScriptComponent.CurrentData.WaveInfo[WaveNumber - 1].AmountOfUplinkConnectionsNeeded}" +
                 $"</color>", false);
             
             // Uses greater-or-equal, so a target of 0 completes on the first sync. For example,
             // with a target of 3, the third call shows 3 / 3, verifies, and resets.
-            if(NumberOfTerminalsDone >= ReactorScriptComponent.CurrentData.WaveInfo[WaveNumberIndex - 1].AmountOfUplinkConnectionsNeeded)
+            if(NumberOfTerminalsDone >= ReactorScriptComponent.CurrentData.WaveInfo[WaveNumber - 1].AmountOfUplinkConnectionsNeeded)
             {
                 GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>TERMINAL UPLINK ESTABLISHED</color>", false);
                 if (SNet.IsMaster)
@@ -110,18 +110,18 @@ namespace ExtraSettings.Patches
         /// <summary>
         /// Counts completed downloads against TerminalGatherCount for the 1-based wave number.
         /// </summary>
-        public static void OnTerminalGatherDownload(LG_WardenObjective_Reactor Reactor, int WaveNumberIndex)
+        public static void OnTerminalGatherDownload(LG_WardenObjective_Reactor Reactor, int WaveNumber)
         {
             var ReactorScriptComponent = Reactor.gameObject.GetComponent<ReactorScriptManager>();
 
             NumberOfTerminalGathersDone++;
 
             GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>DOWNLOAD COMPLETE. DOWNLOADS COMPLETED: </color><color=orange>{NumberOfTerminalGathersDone}" +
-                $" / {ReactorScriptComponent.CurrentData.WaveInfo[WaveNumberIndex - 1].TerminalGatherCount}" +
+                $" / {ReactorScriptComponent.CurrentData.WaveInfo[WaveNumber - 1].TerminalGatherCount}" +
                 $"</color>", false);
 
 
-            if(NumberOfTerminalGathersDone >= ReactorScriptComponent.CurrentData.WaveInfo[WaveNumberIndex - 1].TerminalGatherCount)
+            if(NumberOfTerminalGathersDone >= ReactorScriptComponent.CurrentData.WaveInfo[WaveNumber - 1].TerminalGatherCount)
             {
                 GuiManager.PlayerLayer.m_wardenIntel.ShowSubObjectiveMessage("", $"<color=red>REACTOR INFORMATION EXTRACTED SUCCESSFULLY</color>", false);
                 if (SNet.IsMaster)
