@@ -41,8 +41,8 @@ namespace ExtraSettings.Patches
             {
                 if (cfg.InternalEnabled && cfg.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && source.Owner.IsLocal)
                 {
-                    GetBackToElevatorController DimensionWipingController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
-                    DimensionWipingController.OnTriggerInteraction();
+                    GetBackToElevatorController elevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
+                    elevatorController.OnTriggerInteraction();
                 }
             }
             PluginSetup.logSource.LogDebug(source.Owner.NickName + " Has interacted with the elevator");
@@ -57,8 +57,8 @@ namespace ExtraSettings.Patches
         {
             if (ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>())
             {
-                var DimensionWipingController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
-                if (DimensionWipingController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && DimensionWipingController.m_ConnectedData.InternalEnabled) return false;
+                var elevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
+                if (elevatorController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && elevatorController.m_ConnectedData.InternalEnabled) return false;
                 else return true;
             }
             else return true;
@@ -72,8 +72,8 @@ namespace ExtraSettings.Patches
         {
             if (ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>())
             {
-                var DimensionWipingController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
-                if (DimensionWipingController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && DimensionWipingController.m_ConnectedData.InternalEnabled) return false;
+                var elevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
+                if (elevatorController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && elevatorController.m_ConnectedData.InternalEnabled) return false;
                 else return true;
             }
             else return true;
@@ -88,8 +88,8 @@ namespace ExtraSettings.Patches
         {
             if (ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>())
             {
-                var DimensionWipingController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
-                if (DimensionWipingController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && DimensionWipingController.m_ConnectedData.InternalEnabled)
+                var elevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
+                if (elevatorController.m_ConnectedData.LevelID == RundownManager.ActiveExpedition.LevelLayoutData && elevatorController.m_ConnectedData.InternalEnabled)
                 {
                     // The local spawn has to happen here as well because the event is only sent to
                     // the listed players.

@@ -34,38 +34,38 @@ namespace ExtraSettings.Patches
                         continue;
                     // Both components go on the same area object, and the terminal item's spawn
                     // node is that area's course node.
-                    LG_WardenObjective_Reactor LG_WardenObjective_Reactor = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].gameObject.AddComponent<LG_WardenObjective_Reactor>();
+                    LG_WardenObjective_Reactor reactor = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].gameObject.AddComponent<LG_WardenObjective_Reactor>();
                     LG_GenericTerminalItem genericSpawn = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].gameObject.AddComponent<LG_GenericTerminalItem>();
                     genericSpawn.SpawnNode = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].m_courseNode;
-                    LG_WardenObjective_Reactor.m_terminalItemComp = genericSpawn;
-                    LG_WardenObjective_Reactor.m_reactorArea = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex];
+                    reactor.m_terminalItemComp = genericSpawn;
+                    reactor.m_reactorArea = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex];
                     // A floor terminal is the default; entries flagged mini use the mini terminal
                     // prefab instead.
                     string prefabTerminalName = "Assets/AssetPrefabs/Complex/Generic/FunctionMarkers/Terminal_Floor.prefab";
                     if (PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].isMiniTerminal)
                         prefabTerminalName = "Assets/AssetPrefabs/Complex/Generic/FunctionMarkers/Terminal_Mini.prefab";
-                    LG_WardenObjective_Reactor.m_terminalPrefab = AssetAPI.GetLoadedAsset(prefabTerminalName).TryCast<GameObject>();
+                    reactor.m_terminalPrefab = AssetAPI.GetLoadedAsset(prefabTerminalName).TryCast<GameObject>();
                     // Align objects are positioned with world values first and then parented to
                     // the area, so the configured positions stay in world space.
                     GameObject TerminalAlignOBJ = new GameObject("TerminalAlign");
                     TerminalAlignOBJ.transform.position = PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].TerminalPositionAlign;
                     TerminalAlignOBJ.transform.eulerAngles = PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].TerminalRotationAlign;
                     TerminalAlignOBJ.transform.parent = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].transform;
-                    LG_WardenObjective_Reactor.m_terminalAlign = TerminalAlignOBJ.transform;
+                    reactor.m_terminalAlign = TerminalAlignOBJ.transform;
                     GameObject ChainAlignOBJ = new GameObject("ReactorScanAlign");
                     ChainAlignOBJ.transform.position = PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].SequenceStartAlign;
-                    LG_WardenObjective_Reactor.m_chainedPuzzleAlign = ChainAlignOBJ.transform;
+                    reactor.m_chainedPuzzleAlign = ChainAlignOBJ.transform;
                     ChainAlignOBJ.transform.parent = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].transform;
                     GameObject MidObjectiveAlignOBJ = new GameObject("MidSequenceAlign");
                     MidObjectiveAlignOBJ.transform.position = PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].MidScanAlign;
-                    LG_WardenObjective_Reactor.m_chainedPuzzleAlignMidObjective = MidObjectiveAlignOBJ.transform;
+                    reactor.m_chainedPuzzleAlignMidObjective = MidObjectiveAlignOBJ.transform;
                     MidObjectiveAlignOBJ.transform.parent = newReactorZone.m_areas[PluginInfo.ReactorInAnyZoneConfigSetup.CustomReactors[Builder_Build_Postfix.CustomReactorIndex].ReactorInfos[i].AreaIndex].transform;
                     // The sound player is created at the terminal align position, so the align
                     // must already be placed.
-                    LG_WardenObjective_Reactor.m_sound = new CellSoundPlayer(LG_WardenObjective_Reactor.m_terminalAlign.position);
+                    reactor.m_sound = new CellSoundPlayer(reactor.m_terminalAlign.position);
                     // The late build job runs only after every field it reads has been assigned
                     // above.
-                    LG_WardenObjective_Reactor.OnLateBuildJob();
+                    reactor.OnLateBuildJob();
                     PluginInfo.PluginSetup.logSource.LogDebug(string.Format("Setting up reactor to ZONE_{0}", newReactorZone.NavInfo.Number));
                 }
                 IsFirstTime = false;

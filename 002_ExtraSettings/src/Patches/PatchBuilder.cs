@@ -302,29 +302,29 @@ namespace ExtraSettings.Patches
             {
                 // Find returns null when no TempManager object exists, so this line relies on the
                 // temperature manager being present whenever TemperatureZoneActive is set.
-                PlayerTemperatureManager TempVarscript = UnityEngine.GameObject.Find("TempManager").gameObject.GetComponent<PlayerTemperatureManager>();
+                PlayerTemperatureManager temperatureManager = UnityEngine.GameObject.Find("TempManager").gameObject.GetComponent<PlayerTemperatureManager>();
                 // The flag keeps this multiply to once per slowdown. Without it every frame would
                 // compound the reload time, for example 2s, 3s, 4.5s and so on at 1.5.
-                if (TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownReload == true && ReloadSlowedDown == false)
+                if (temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownReload == true && ReloadSlowedDown == false)
                 {
-                    __instance.m_archetypeData.DefaultReloadTime *= TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownMultiplierForWeapon;
-                    SavedMultiplierSlowDown = TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownMultiplierForWeapon;
+                    __instance.m_archetypeData.DefaultReloadTime *= temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownMultiplierForWeapon;
+                    SavedMultiplierSlowDown = temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownMultiplierForWeapon;
                     PluginSetup.logSource.LogDebug("Slowing down reload!");
                     ReloadSlowedDown = true;
                 }
                 // Reload time is multiplied in place on the shared archetype data, so the saved
                 // multiplier must be divided back out before the new one is applied. For example,
                 // 2s at 1.5 gives 3s; a switch to 2.0 gives 3/1.5*2 = 4s, not 3*2 = 6s.
-                if (ReloadSlowedDown == true && SavedMultiplierSlowDown != TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownMultiplierForWeapon)
+                if (ReloadSlowedDown == true && SavedMultiplierSlowDown != temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownMultiplierForWeapon)
                 {
                     __instance.m_archetypeData.DefaultReloadTime /= SavedMultiplierSlowDown;
-                    __instance.m_archetypeData.DefaultReloadTime *= TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownMultiplierForWeapon;
-                    SavedMultiplierSlowDown = TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownMultiplierForWeapon;
+                    __instance.m_archetypeData.DefaultReloadTime *= temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownMultiplierForWeapon;
+                    SavedMultiplierSlowDown = temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownMultiplierForWeapon;
                     PluginSetup.logSource.LogDebug("Detecting multiplier change! Accounting for it");
                 }
                 // When the current heat level stops slowing reloads, this divides out the saved
                 // multiplier and restores the base reload time while the gun is still out.
-                if (TempVarscript.MainPlayerInfo.HeatDefinitions[TempVarscript.TempPublicIndex].SlowDownReload == false && ReloadSlowedDown == true)
+                if (temperatureManager.MainPlayerInfo.HeatDefinitions[temperatureManager.TempPublicIndex].SlowDownReload == false && ReloadSlowedDown == true)
                 {
                     __instance.m_archetypeData.DefaultReloadTime /= SavedMultiplierSlowDown;
                     PluginSetup.logSource.LogDebug("Detecting Temp Switch While Gun Out! Fixing Reload");
@@ -461,7 +461,7 @@ namespace ExtraSettings.Patches
     {
         public static List<DummyScript> AllEnemies = new List<DummyScript>();
         public static int HuntedEnemyIndexStatic;
-        public static void OnDeadCallEvents(EnemyAgent __instance, AIG_CourseNode EnemyNode)
+        public static void OnDeadCallEvents(EnemyAgent enemy, AIG_CourseNode EnemyNode)
         {
             // The trigger is None and the events are forced, so the zone's boss-death list runs
             // outside the usual warden objective event windows.

@@ -111,13 +111,13 @@ namespace ExtraSettings.PluginInfo
                 // their name can be read as an LG_HSUActivator_Core.
                 var arrayR2 = array.Select(x => x.Cast<LG_HSUActivator_Core>()).ToArray();
                 logSource.LogError(arrayR2.Length);
-                foreach (LG_HSUActivator_Core LG_HSUActivator_Core in arrayR2)
+                foreach (LG_HSUActivator_Core activatorCore in arrayR2)
                 {
-                    if (LG_HSUActivator_Core.name == hsuObject) //Found the one
+                    if (activatorCore.name == hsuObject) //Found the one
                     {
                         // Every object with this name gets its own copy. If two sources share the
                         // name, the align point receives two activators.
-                        LG_HSUActivator_Core LG_HSUActivator_CoreCopy = GameObject.Instantiate(LG_HSUActivator_Core);
+                        LG_HSUActivator_Core LG_HSUActivator_CoreCopy = GameObject.Instantiate(activatorCore);
                         // The object is parented first and then given the world position and
                         // rotation of the align point. This keeps it under the prefab and places
                         // it exactly on the platform.

@@ -162,14 +162,14 @@ namespace ExtraSettings.PluginInfo
             {
                 if (CustomPrefabsConfigSetup.CustomPrefabInfo[i].ShaderPathsForDictionary.Count>0)
                 {
-                    foreach (var Shader in CustomPrefabsConfigSetup.CustomPrefabInfo[i].ShaderPathsForDictionary)
+                    foreach (var shaderEntry in CustomPrefabsConfigSetup.CustomPrefabInfo[i].ShaderPathsForDictionary)
                     {
                         // Keywords must be unique across every prefab entry, because
                         // Dictionary.Add throws on a repeat and aborts the rest of this pass.
                         // Shader.Find yields null when no shader has the path, and that null is
                         // stored.
-                        ShaderDictionary.Add(Shader.KeyWord, UnityEngine.Shader.Find(Shader.ShaderPath));
-                        PluginSetup.logSource.LogDebug("Adding Shader: "+Shader.ShaderPath+ " With keyword: "+Shader.KeyWord);
+                        ShaderDictionary.Add(shaderEntry.KeyWord, UnityEngine.Shader.Find(shaderEntry.ShaderPath));
+                        PluginSetup.logSource.LogDebug("Adding Shader: "+shaderEntry.ShaderPath+ " With keyword: "+shaderEntry.KeyWord);
                     }
                 }
                 if (CustomPrefabsConfigSetup.CustomPrefabInfo[i].OnGameStart.Count>0)
@@ -332,20 +332,20 @@ namespace ExtraSettings.PluginInfo
                                                 // Marker types other than 1, 2 and 3 fall through to
                                                 // default and add nothing.
                                                 case 1:
-                                                    var RefineryMarkerTest = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<MiningRefineryMarkerProducer>();
+                                                    var RefineryMarker = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<MiningRefineryMarkerProducer>();
                                                     // The marker's datablock is chosen by the configured
                                                     // persistent ID.
-                                                    RefineryMarkerTest.m_markerDataBlockID = Marker.MarkerPersistentID;
+                                                    RefineryMarker.m_markerDataBlockID = Marker.MarkerPersistentID;
                                                     PluginSetup.logSource.LogWarning("Adding MiningRefineryMarker");
                                                     break;
                                                 case 2:
-                                                    var TDUMarkerTest = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<TechDataCenterMarkerProducer>();
-                                                    TDUMarkerTest.m_markerDataBlockID = Marker.MarkerPersistentID;
+                                                    var TDUMarker = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<TechDataCenterMarkerProducer>();
+                                                    TDUMarker.m_markerDataBlockID = Marker.MarkerPersistentID;
                                                     PluginSetup.logSource.LogWarning("Adding TechDataCenterMarker");
                                                     break;
                                                 case 3:
-                                                    var FWDTest = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<ServiceFloodwaysMarkerProducer>();
-                                                    FWDTest.m_markerDataBlockID = Marker.MarkerPersistentID;
+                                                    var FWDMarker = FoundChildRootArea.gameObject.transform.FindChild(Marker.MarkerPath).gameObject.AddComponent<ServiceFloodwaysMarkerProducer>();
+                                                    FWDMarker.m_markerDataBlockID = Marker.MarkerPersistentID;
                                                     PluginSetup.logSource.LogWarning("Adding ServiceFloodwaysMarker");
                                                     break;
                                                 default:

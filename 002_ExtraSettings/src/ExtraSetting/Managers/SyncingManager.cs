@@ -76,16 +76,16 @@ namespace ExtraSetting.Managers
         {
             // The controller is read from the cage before anything else, because its connected
             // data decides where the cage is placed.
-            GetBackToElevatorController GetBackToElevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
+            GetBackToElevatorController elevatorController = ElevatorRide.Cage.gameObject.GetComponent<GetBackToElevatorController>();
             // The cage is activated and its win condition armed before it is moved and animated.
             ElevatorRide.Cage.gameObject.SetActive(true);
             ElevatorRide.Cage.ActivateWinCondition();
-            if (GetBackToElevatorController.m_ConnectedData.IsForwardExtract) //basically forward extract support
+            if (elevatorController.m_ConnectedData.IsForwardExtract) //basically forward extract support
             {
-                ElevatorRide.Cage.gameObject.transform.position = GetBackToElevatorController.m_ConnectedData.ElevatorPositionForForwardExtract;
+                ElevatorRide.Cage.gameObject.transform.position = elevatorController.m_ConnectedData.ElevatorPositionForForwardExtract;
                 // Position and rotation are set separately. The configured rotation is applied
                 // only in the forward extract case.
-                ElevatorRide.Cage.gameObject.transform.eulerAngles = GetBackToElevatorController.m_ConnectedData.ElevatorRotationForForwardExtract; // we do not set rotation with the position
+                ElevatorRide.Cage.gameObject.transform.eulerAngles = elevatorController.m_ConnectedData.ElevatorRotationForForwardExtract; // we do not set rotation with the position
             }
             else
             {
@@ -106,34 +106,34 @@ namespace ExtraSetting.Managers
         /// </summary>
         public static void ConvertAndTriggerEvent(WardenEventDataConfig ConfigSettings, WardenEventGenericWave WaveSettings)
         {
-            GameData.WardenObjectiveEventData WardenObjectiveEventData = new GameData.WardenObjectiveEventData();
+            GameData.WardenObjectiveEventData eventData = new GameData.WardenObjectiveEventData();
             {
-                WardenObjectiveEventData.WorldEventObjectFilter = ConfigSettings.WorldEventObjectFilter;
-                WardenObjectiveEventData.Condition = ConfigSettings.Condition;
-                WardenObjectiveEventData.Trigger = ConfigSettings.Trigger;
-                WardenObjectiveEventData.Type = ConfigSettings.Type;
-                WardenObjectiveEventData.DimensionIndex = ConfigSettings.DimensionIndex;
-                WardenObjectiveEventData.Layer = ConfigSettings.Layer;
-                WardenObjectiveEventData.LocalIndex = ConfigSettings.LocalIndex;
-                WardenObjectiveEventData.CustomSubObjectiveHeader = ConfigSettings.CustomSubObjectiveHeader;
-                WardenObjectiveEventData.CustomSubObjective = ConfigSettings.CustomSubObjective;
-                WardenObjectiveEventData.Delay = ConfigSettings.Delay;
-                WardenObjectiveEventData.Duration = ConfigSettings.Duration;
-                WardenObjectiveEventData.ClearDimension = ConfigSettings.ClearDimension;
-                WardenObjectiveEventData.SoundID = ConfigSettings.SoundID;
-                WardenObjectiveEventData.SoundSubtitle = ConfigSettings.SoundSubtitle;
-                WardenObjectiveEventData.DialogueID = ConfigSettings.DialogueID;
-                WardenObjectiveEventData.FogSetting = ConfigSettings.FogSetting;
-                WardenObjectiveEventData.FogTransitionDuration = ConfigSettings.FogTransitionDuration;
-                WardenObjectiveEventData.EnemyID = ConfigSettings.EnemyID;
-                WardenObjectiveEventData.Position = ConfigSettings.Position;
-                WardenObjectiveEventData.Count = ConfigSettings.Count;
-                WardenObjectiveEventData.Enabled = ConfigSettings.Enabled;
-                WardenObjectiveEventData.ChainPuzzle = ConfigSettings.ChainPuzzle;
-                WardenObjectiveEventData.UseStaticBioscanPoints = ConfigSettings.UseStaticBioscanPoints;
-                WardenObjectiveEventData.TerminalCommand = ConfigSettings.TerminalCommand;
-                WardenObjectiveEventData.TerminalCommandRule = ConfigSettings.TerminalCommandRule;
-                WardenObjectiveEventData.EnemyWaveData = new GenericEnemyWaveData
+                eventData.WorldEventObjectFilter = ConfigSettings.WorldEventObjectFilter;
+                eventData.Condition = ConfigSettings.Condition;
+                eventData.Trigger = ConfigSettings.Trigger;
+                eventData.Type = ConfigSettings.Type;
+                eventData.DimensionIndex = ConfigSettings.DimensionIndex;
+                eventData.Layer = ConfigSettings.Layer;
+                eventData.LocalIndex = ConfigSettings.LocalIndex;
+                eventData.CustomSubObjectiveHeader = ConfigSettings.CustomSubObjectiveHeader;
+                eventData.CustomSubObjective = ConfigSettings.CustomSubObjective;
+                eventData.Delay = ConfigSettings.Delay;
+                eventData.Duration = ConfigSettings.Duration;
+                eventData.ClearDimension = ConfigSettings.ClearDimension;
+                eventData.SoundID = ConfigSettings.SoundID;
+                eventData.SoundSubtitle = ConfigSettings.SoundSubtitle;
+                eventData.DialogueID = ConfigSettings.DialogueID;
+                eventData.FogSetting = ConfigSettings.FogSetting;
+                eventData.FogTransitionDuration = ConfigSettings.FogTransitionDuration;
+                eventData.EnemyID = ConfigSettings.EnemyID;
+                eventData.Position = ConfigSettings.Position;
+                eventData.Count = ConfigSettings.Count;
+                eventData.Enabled = ConfigSettings.Enabled;
+                eventData.ChainPuzzle = ConfigSettings.ChainPuzzle;
+                eventData.UseStaticBioscanPoints = ConfigSettings.UseStaticBioscanPoints;
+                eventData.TerminalCommand = ConfigSettings.TerminalCommand;
+                eventData.TerminalCommandRule = ConfigSettings.TerminalCommandRule;
+                eventData.EnemyWaveData = new GenericEnemyWaveData
                 {
                     WaveSettings = WaveSettings.WaveSettings,
                     WavePopulation = WaveSettings.WavePopulation,
@@ -146,17 +146,17 @@ namespace ExtraSetting.Managers
                 // as untranslated text instead.
                 if (ConfigSettings.WardenInteluint != 0)
                 {
-                    WardenObjectiveEventData.WardenIntel = ConfigSettings.WardenInteluint;
+                    eventData.WardenIntel = ConfigSettings.WardenInteluint;
                 }
                 else
                 {
-                    WardenObjectiveEventData.WardenIntel = new Localization.LocalizedText()
+                    eventData.WardenIntel = new Localization.LocalizedText()
                     {
                         UntranslatedText = ConfigSettings.WardenIntelString
                     };
                 }
             }
-            WardenObjectiveManager.CheckAndExecuteEventsOnTrigger(WardenObjectiveEventData, eWardenObjectiveEventTrigger.None, true);
+            WardenObjectiveManager.CheckAndExecuteEventsOnTrigger(eventData, eWardenObjectiveEventTrigger.None, true);
         }
 
         /// <summary>
