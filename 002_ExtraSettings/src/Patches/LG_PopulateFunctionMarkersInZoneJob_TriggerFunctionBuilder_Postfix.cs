@@ -275,43 +275,43 @@ namespace ExtraSettings.Patches
                                             // Each clone is taken after the child has been
                                             // renamed, hidden, moved and scaled above, so it
                                             // copies that state, including being inactive.
-                                            GameObject obj2 = UnityEngine.Object.Instantiate(child);
-                                            obj2.name = obj.name;
+                                            GameObject clone = UnityEngine.Object.Instantiate(child);
+                                            clone.name = obj.name;
                                             if(obj.UseOtherAlign == true)
                                             {
                                                 // With UseOtherAlign the clone copies the world pose
                                                 // of the attach child, but it is never parented
                                                 // there and stays at the scene root.
-                                                obj2.transform.position = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.position;
+                                                clone.transform.position = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.position;
                                                 if(obj.overrideRotation == true)
                                                 {
-                                                    obj2.transform.eulerAngles = obj.DuplicatedChildRotation;
+                                                    clone.transform.eulerAngles = obj.DuplicatedChildRotation;
                                                 }
                                                 else
                                                 {
-                                                    obj2.transform.eulerAngles = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.eulerAngles;
+                                                    clone.transform.eulerAngles = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.eulerAngles;
                                                 }
                                                 if(obj.overrideScale == true)
                                                 {
-                                                    obj2.transform.localScale = obj.DuplicatedChildScale;
+                                                    clone.transform.localScale = obj.DuplicatedChildScale;
                                                 }
                                                 else
                                                 {
-                                                    obj2.transform.localScale = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.localScale;
+                                                    clone.transform.localScale = FinalObj.transform.FindChild(obj.ChildPathToAttachTo).transform.localScale;
                                                 }
                                             }
                                             else
                                             {
-                                                obj2.transform.position = obj.DuplicatedChildPosition;
-                                                obj2.transform.eulerAngles = obj.DuplicatedChildRotation;
-                                                obj2.transform.localScale = obj.DuplicatedChildScale;
+                                                clone.transform.position = obj.DuplicatedChildPosition;
+                                                clone.transform.eulerAngles = obj.DuplicatedChildRotation;
+                                                clone.transform.localScale = obj.DuplicatedChildScale;
                                                 // Without UseOtherAlign the values are set while the
                                                 // clone is unparented, so they are world values.
                                                 // Parenting afterwards keeps the world pose.
-                                                obj2.transform.parent = child.transform.parent;
+                                                clone.transform.parent = child.transform.parent;
                                             }
 
-                                            PluginInfo.PluginSetup.logSource.LogDebug("Creating clone of " + child.name + " || New object name: " + obj2.name);
+                                            PluginInfo.PluginSetup.logSource.LogDebug("Creating clone of " + child.name + " || New object name: " + clone.name);
                                         }    
                                     }
                                     PluginInfo.PluginSetup.logSource.LogDebug("Editing child: " + child.name + " With path: " + PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].ChildOverrides[b].ChildPath);
@@ -454,30 +454,30 @@ namespace ExtraSettings.Patches
                             // scene objects, which is why the shard loaded above matters. The name
                             // compare then chooses the template.
                             LG_HSUActivator_Core[] hsuPrefabs = UnityEngine.Object.FindObjectsOfTypeAll(Il2CppInterop.Runtime.Il2CppType.From(typeof(LG_HSUActivator_Core))).Select(x => x.Cast<LG_HSUActivator_Core>()).ToArray();
-                            LG_HSUActivator_Core prefab = null;
+                            LG_HSUActivator_Core activator = null;
                             // Every object whose name matches is cloned, so two matching entries
                             // give two activators on the same align child.
                             foreach (var obj in hsuPrefabs)
                             {
                                 if (obj.name == activatorType)
                                 {
-                                    prefab = UnityEngine.Object.Instantiate(obj);
-                                    prefab.gameObject.transform.position = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).position;
-                                    prefab.gameObject.transform.eulerAngles = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).eulerAngles;
-                                    prefab.gameObject.transform.localScale = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).localScale;
-                                    prefab.gameObject.transform.parent = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).transform;
+                                    activator = UnityEngine.Object.Instantiate(obj);
+                                    activator.gameObject.transform.position = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).position;
+                                    activator.gameObject.transform.eulerAngles = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).eulerAngles;
+                                    activator.gameObject.transform.localScale = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).localScale;
+                                    activator.gameObject.transform.parent = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.ChildAlign).transform;
                                     // Both the activator and its terminal item use the area's
                                     // course node.
-                                    prefab.SpawnNode = area.m_courseNode;
-                                    prefab.SetupAsWardenObjective();
-                                    prefab.name = PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.Name;
-                                    prefab.m_terminalItem.SpawnNode = area.m_courseNode;
+                                    activator.SpawnNode = area.m_courseNode;
+                                    activator.SetupAsWardenObjective();
+                                    activator.name = PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUActivatorInfo.Name;
+                                    activator.m_terminalItem.SpawnNode = area.m_courseNode;
                                     // A new sound player is given to the clone here instead of
                                     // keeping the template's field value.
-                                    prefab.m_sound = new CellSoundPlayer();
+                                    activator.m_sound = new CellSoundPlayer();
                                     // Tags the activator so the sample objective prefix can find
                                     // it by DummyScript.
-                                    prefab.gameObject.AddComponent<DummyScript>();
+                                    activator.gameObject.AddComponent<DummyScript>();
                                     PluginInfo.PluginSetup.logSource.LogDebug("Setting up custom HSU activator");
                                 }
                             }
@@ -485,7 +485,7 @@ namespace ExtraSettings.Patches
 
                         if (PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].IsHSU == true)
                         {
-                            LG_HSU HSU = null;
+                            LG_HSU hsuTemplate = null;
 
                             // The first unit named "Hydrostasis_unit" is used as the template;
                             // Resources.FindObjectsOfTypeAll also searches inactive assets.
@@ -493,13 +493,13 @@ namespace ExtraSettings.Patches
                             {
                                 if(obj.name == "Hydrostasis_unit")
                                 {
-                                    HSU = obj.TryCast<LG_HSU>();
+                                    hsuTemplate = obj.TryCast<LG_HSU>();
                                     break;
                                 }
                             }
                             // The clone is made while unparented and then placed at the align
                             // child.
-                            var hsu = UnityEngine.Object.Instantiate(HSU);
+                            var hsu = UnityEngine.Object.Instantiate(hsuTemplate);
                             hsu.gameObject.transform.position = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUInfo.ChildAlign).position;
                             hsu.gameObject.transform.eulerAngles = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUInfo.ChildAlign).eulerAngles;
                             hsu.gameObject.transform.localScale = FinalObj.transform.FindChild(PluginInfo.CustomPrefabsConfigSetup.CustomPrefabInfo[0].InLevelGeneration[Builder_Build_Postfix.CustomPrefabStaticIndex].AllPrefabs[a].HSUInfo.ChildAlign).localScale;
