@@ -111,9 +111,9 @@ public class PlayerOxygenManager : MonoBehaviour
     {
         // Elapsed time since the last voice line. Lines play at most once per m_dialogueTimer,
         // which defaults to 90 seconds.
-        float currTime = Clock.Time - m_dialogueUpdateTimer;
+        float timeSinceLastLine = Clock.Time - m_dialogueUpdateTimer;
 
-        if (currTime > m_dialogueTimer)
+        if (timeSinceLastLine > m_dialogueTimer)
         {
             // The bands share their edges, so the first matching branch wins. For example, 0.25
             // plays 101 and 0.1 plays 102.
@@ -150,13 +150,13 @@ public class PlayerOxygenManager : MonoBehaviour
             // then the flag is cleared so it is not duplicated.
             if (m_ShowGUI)
             {
-                GameObject gameObject = GameObject.Instantiate(GuiManager.PlayerLayer.m_playerStatus.gameObject.transform.FindChild("InfectionBar").gameObject);
-                gameObject.transform.SetParent(GuiManager.PlayerLayer.m_playerStatus.transform, false);
-                gameObject.transform.localPosition = new Vector3(-222.0679f, -3.2325f, 0.0f);
-                m_AirBar1 = gameObject.transform.FindChild("InfectionFill Left/InfectionFill").gameObject.GetComponent<SpriteRenderer>();
-                m_AirBar2 = gameObject.transform.FindChild("InfectionFill Right/InfectionFill").gameObject.GetComponent<SpriteRenderer>();
+                GameObject airBarObject = GameObject.Instantiate(GuiManager.PlayerLayer.m_playerStatus.gameObject.transform.FindChild("InfectionBar").gameObject);
+                airBarObject.transform.SetParent(GuiManager.PlayerLayer.m_playerStatus.transform, false);
+                airBarObject.transform.localPosition = new Vector3(-222.0679f, -3.2325f, 0.0f);
+                m_AirBar1 = airBarObject.transform.FindChild("InfectionFill Left/InfectionFill").gameObject.GetComponent<SpriteRenderer>();
+                m_AirBar2 = airBarObject.transform.FindChild("InfectionFill Right/InfectionFill").gameObject.GetComponent<SpriteRenderer>();
                 m_statusText = GameObject.Instantiate(GuiManager.PlayerLayer.m_objectiveTimer.m_titleText);
-                m_statusText.gameObject.transform.SetParent(gameObject.transform, false);
+                m_statusText.gameObject.transform.SetParent(airBarObject.transform, false);
                 m_statusText.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                 m_statusText.gameObject.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
                 m_AirBar1.enabled = true;

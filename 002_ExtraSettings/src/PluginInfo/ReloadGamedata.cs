@@ -40,9 +40,8 @@ namespace ExtraSettings.PluginInfo;
             CustomSpawnCapSetup.Load();
             CustomSpawnPointSetup.Load();
             CustomExtractionSetup.Load();
-            // TokenConfigSetup must stay directly before CustomPouncerDataSetup, as the existing
-            // comment says tokens are loaded right before the variables; moving either line
-            // changes that order.
+            // TokenConfigSetup must stay directly before CustomPouncerDataSetup: tokens are loaded
+            // right before the variables, and moving either line changes that order.
             TokenConfigSetup.Load(); // Loaded right BEFORE the Variables
             CustomPouncerDataSetup.Load();
             GetBackToElevatorConfigSetup.Load();
